@@ -1,0 +1,25 @@
+using Newtonsoft.Json;
+using System.Runtime.Serialization;
+using UnityEngine;
+
+namespace Assets.Scripts
+{
+    [DataContractAttribute]
+    public class PlayerData
+    {
+        [DataMemberAttribute]
+        public static string PlayerNickame;
+
+        public string Serialize()
+        {
+            string jsonString = JsonConvert.SerializeObject(this);
+            return jsonString;
+        }
+
+        public static void Deserialize(string jsonString)
+        {
+            GameParameters parms = JsonConvert.DeserializeObject<GameParameters>(jsonString);
+        }
+
+    }
+}

@@ -1,0 +1,10 @@
+using System.CodeDom;
+
+public class Credentials
+{
+	public static readonly string profileName = "demo-gamelift-unity";
+
+	public static void Install()
+    {
+    }
+}

@@ -1,0 +1,109 @@
+using UnityEngine;
+using Assets.Scripts;
+using System;
+
+public class Freighter : SpaceObject
+{
+    public GameObject[] HealthSegments;
+
+    SpriteRenderer mySR;
+
+    private int HealthSegmentIterator;
+    private int MaxHealth;
+    private float CurrentHealth;
+    private int SegmentAmount;
+
+    float TimeNextZoneCheck;
+
+    void Awake()
+    {
+        myRB = GetComponent<Rigidbody2D>();
+        mySR = GetComponent<SpriteRenderer>();
+
+        myAS = GetComponent<AudioSource>();
+
+        destructible = true;
+        shield = 0;
+
+        TimeNextZoneCheck = 0;
+        myType = SpaceObjectType.Freighter;
+        SpaceObjectAwake();
+
+        TimeNextZoneCheck = Time.fixedTime;
+    }
+    // Start is called before the first frame update
+    void Start()
+    {
+        SpaceObjectStart();
+        myAS.PlayOneShot(SoundsLibrary.Instance.FreighterSpawnSound, PersistentData.VolumeLevel);
+
+        MaxHealth = GameParameters.FreighterHealth;
+        SegmentAmount = MaxHealth / HealthSegments.Length;
+    }
+
+
+    // Update is called once per frame
+    void Update()
+    {
+        location = transform.position;
+        angle = transform.rotation.z;
+
+        SpaceObjectUpdate();
+    }
+
+    void FixedUpdate()
+    {
+        CurrentHealth = GetHealth();
+        ManageHealthSegments();
+    }
+
+    public static void CreateFreighter(int SpaceObjectId, Vector2 position, Vector2 velocity)
+    {
+        Vector2 v_position = position;
+        ObjectControlCommand.AllShipsPositionsClass ShipInfo;
+        Vector2 v_velocity = velocity;
+        float spin = UnityEngine.Random.value * 360;
+        ShipInfo = new ObjectControlCommand.AllShipsPositionsClass(v_position, GameParameters.FreighterHealth, 0, 0, spin, v_velocity, false);
+
+        CreateFreighter(SpaceObjectId, ShipInfo);
+    }
+    public static void CreateFreighter(int SpaceObjectId, ObjectControlCommand.AllShipsPositionsClass freighterInfo)
+    {
+        Debug.Log(Time.fixedTime + " Place freighter " + SpaceObjectId);
+        GameObject new_freigherGO = Instantiate(GameController.instance.FreighterPrefab);
+        Freighter NewFightertClass = (Freighter)new_freigherGO.GetComponent<SpaceObject>();
+        NewFightertClass.SpaceObjectId = SpaceObjectId;
+        NewFightertClass.SetHealth(freighterInfo.Health);
+        NewFightertClass.myType = SpaceObjectType.Freighter;
+        NewFightertClass.SetSpin(freighterInfo.Angle);
+
+        NewFightertClass.SetVelocity(freighterInfo.Velocity);
+        NewFightertClass.SetPosition(freighterInfo.Position);
+
+        GameController.instance.AllSpaceGameObjects[SpaceObjectId] = NewFightertClass;
+    }
+
+    public override void SpawnDeathSound()
+    {
+        OneShotSound TempSound = Instantiate(GameController.instance.OneShotSoundPrefab, transform.position, Quaternion.identity, null) as OneShotSound;
+        AudioClip ToPlay = SoundsLibrary.Instance.FreighterDeathSound;
+        TempSound.PlaySound(ToPlay);
+    }
+
+    private void ManageHealthSegments()
+    {
+        int tempIterator = HealthSegmentIterator + 1;
+        int tempAmount = SegmentAmount * tempIterator;
+
+        if (CurrentHealth < MaxHealth - tempAmount)
+        {
+            HealthSegments[HealthSegmentIterator].SetActive(false);
+            HealthSegmentIterator++;
+        }
+    }
+
+    public override void HandleThruster(bool Activate, bool rotateRight = false, bool rotateLeft = false)
+    {
+        //freighter has zero controlls. this function should never run
+    }
+}

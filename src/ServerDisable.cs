@@ -1,0 +1,6 @@
+using Assets.Scripts;
+using UnityEngine;
+
+public class ServerDisable : MonoBehaviour
+{
+}
