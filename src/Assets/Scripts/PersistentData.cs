@@ -33,6 +33,11 @@ namespace Assets.Scripts
         public static bool ScrollWheelUnlocked = false;
 
         public static bool IsPlayerAdmin = false;
+
+        public static string TitleId = "FP51"; // PlayFab title
+        public static string BuildName = GameParameters.PlayFabBuildName; // PlayFab server build the matchmaker uses
+        public static string DevName = GameController.Developer; // title data key GameParameters<DevName> holds the game parameters
+        public static string XsollaBaseQuery = "https://secure.xsolla.com/paystation2/?access_token=[TOKEN]"; // Xsolla payment page, [TOKEN] is the payment token
     }
 
 }

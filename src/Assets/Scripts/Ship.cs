@@ -845,7 +845,7 @@ public class Ship : SpaceObject
         {
             if (SpaceObjectId == GameController.instance.PlayerShipID)
             {
-                float x = (float)Math.Floor(UnityEngine.Random.Range(-1, 1));
+                float x = (float)Math.Floor((double)UnityEngine.Random.Range(-1, 1));
                 myRB.AddTorque(35.0f * x, ForceMode2D.Impulse);
                 TimeUntilCanBounceAgain = Time.fixedTime + 1f;
             }

@@ -469,7 +469,7 @@ public class SpaceObject : MonoBehaviour
                 {
                     Debug.LogError("ProcessControlCommand Rigidbody null ");
                 }
-                else if (asteroidChange.State == ObjectControlCommand.eAsteroidChange.ObjectInMap)
+                else if (asteroidChange.State == ObjectControlCommand.SpaceObjedctStatusClass.AsteroidState.Active)
                 {
                     if (!gameObject.activeSelf)
                         gameObject.SetActive(true);

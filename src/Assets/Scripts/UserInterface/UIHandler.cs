@@ -562,7 +562,7 @@ public class UIHandler : MonoBehaviour
     public void ClearIPs()
     {
         PlayerPrefs.SetString("PastIPs", "203.0.113.10,localhost,dev-host.example");
-        PlayerPrefs.SetString("RecentIp", "203.0.113.10");
+        PlayerPrefs.SetString("RecentIP", "203.0.113.10");
         ServerIPDropdownGameObject.GetComponent<Dropdown>().value = -1;
         UpdateDropdown();
     }

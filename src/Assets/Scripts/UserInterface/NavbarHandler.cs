@@ -1,0 +1,58 @@
+// The menu's navigation bar: opens one page of the menu at a time (home, login, store, inventory, leaderboards, ...).
+// The home page depends on the login: SignedInHomePage (start a game) or SignedOutHomePage (sign up or log in).
+
+using Assets.Scripts;
+using UnityEngine;
+
+public class NavbarHandler : MonoBehaviour
+{
+    public static NavbarHandler instance;
+
+    public GameObject HomePage;          // the page the home button opens, SignedInHomePage or SignedOutHomePage
+    public GameObject SignedInHomePage;
+    public GameObject SignedOutHomePage;
+    public GameObject LoginPage;
+    public GameObject[] Pages;           // every page of the navbar
+
+    void Awake()
+    {
+        Debug.Log($"{Time.fixedTime} NavbarHandler Awake");
+        instance = this;
+    }
+
+    void Start()
+    {
+        // Back in the menu after a match: show the signed in player again and reload the inventory of the new menu.
+        // (At the first start nobody has logged in yet and ControlCenter's title data login is still going on.)
+        if (!string.IsNullOrEmpty(PersistentData.MyPlayerPlayfabID))
+        {
+            ControlCenter.instance.NavbarLoginCheck();
+            ControlCenter.instance.UpdateKlinkBalance();
+            OpenHomePage();
+        }
+    }
+
+    public void OpenHomePage()
+    {
+        OpenPage(HomePage);
+    }
+
+    public void OpenLoginPage()
+    {
+        OpenPage(LoginPage);
+    }
+
+    // Closes every page and opens this one
+    public void OpenPage(GameObject page)
+    {
+        Debug.Log($"{Time.fixedTime} NavbarHandler OpenPage {page.name}");
+        foreach (GameObject p in Pages)
+        {
+            if (p != page)
+            {
+                p.SetActive(false);
+            }
+        }
+        page.SetActive(true);
+    }
+}
