@@ -323,9 +323,11 @@ public static class GameServer
         }
     }
 
+    // The game's server names every ship slot (its AI pilots fly the free ones) and the client ranks all of them in its
+    // top three: a free slot gets a pilot name of its own.
     private static string NameSet()
     {
-        return string.Join(";", Enumerable.Range(0, names.Length).Where(i => names[i] != null).Select(i => $"{i}={names[i]}"));
+        return string.Join(";", Enumerable.Range(0, names.Length).Select(i => $"{i}={names[i] ?? $"Pilot{i} (ShipShuttle,White,,ThrusterPulseBlue,IonColorWhite,False)"}"));
     }
 
     private static void Input(Client client, ObjectControlCommand occ)

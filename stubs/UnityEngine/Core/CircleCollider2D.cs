@@ -1,4 +1,4 @@
-// Stand-in for Unity's CircleCollider2D (UnityEngine): a circle of `radius` around offset, scaled by the larger of x/y scale.
+// Stand-in for Unity's CircleCollider2D (UnityEngine): a circle of `radius` around the object, scaled by the larger of x/y scale.
 namespace UnityEngine
 {
     public sealed class CircleCollider2D : Collider2D

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public struct LayerMask
     {
-        // Unity's built-in layers and the user layers the scripts name (Players 12, Asteroids 15).
+        // Unity's built-in layers and the user layers the scripts name (Players 12, Nametags 14, Asteroids 15).
         private static readonly Dictionary<string, int> Layers = new Dictionary<string, int>
         {
             { "Default", 0 },
@@ -14,6 +14,7 @@ namespace UnityEngine
             { "Water", 4 },
             { "UI", 5 },
             { "Players", 12 },
+            { "Nametags", 14 },
             { "Asteroids", 15 },
         };
 
