@@ -84,7 +84,7 @@ public static partial class Scenes
         leaderboardEntry = BuildLeaderboardEntry();
     }
 
-    private static SpriteRenderer Sprite(GameObject go, string art)
+    private static SpriteRenderer SpriteOf(GameObject go, string art)
     {
         SpriteRenderer renderer = go.AddComponent<SpriteRenderer>();
         renderer.sprite = Art(art);
@@ -115,7 +115,7 @@ public static partial class Scenes
         GameObject go = BeginAsset("Bullet");
         go.layer = LayerBullets;
         go.tag = "Bullet";
-        Sprite(go, "Bullet");
+        SpriteOf(go, "Bullet");
         go.AddComponent<Rigidbody2D>();
         Circle(go, 0.5f, true);
         go.AddComponent<Bullet>();
@@ -137,7 +137,7 @@ public static partial class Scenes
         GameObject go = BeginAsset("StandardShip");
         go.layer = LayerPlayers;
         go.tag = "Player";
-        SpriteRenderer body = Sprite(go, ShipTypes[0]);
+        SpriteRenderer body = SpriteOf(go, ShipTypes[0]);
         Material shipMaterial = new Material();
         shipMaterial.name = "Ship";
         body.material = shipMaterial;
@@ -151,17 +151,17 @@ public static partial class Scenes
         GameObject thrust = Node("Thrust", t, 0f, -5f);
         thrust.AddComponent<AudioSource>();
         GameObject shield = Node("Shield", t);
-        Sprite(shield, ShipTypes[0] + "Shield");
+        SpriteOf(shield, ShipTypes[0] + "Shield");
         GameObject thrustAnim = Node("ThrustAnim", t, 0f, GameThrusterOffset);
-        Sprite(thrustAnim, "Thrust");
+        SpriteOf(thrustAnim, "Thrust");
         thrustAnim.AddComponent<Animator>();
         thrustAnim.SetActive(false);
         GameObject mapMarker = Node("map_marker", t);
-        Sprite(mapMarker, ShipTypes[0]);
+        SpriteOf(mapMarker, ShipTypes[0]);
         GameObject radarMarker = Node("RadarMarker", t);
-        Sprite(radarMarker, "RadarMarker");
+        SpriteOf(radarMarker, "RadarMarker");
         GameObject zoneTint = Node("ZoneBuffTint", t);
-        Sprite(zoneTint, "ZoneBuffTint");
+        SpriteOf(zoneTint, "ZoneBuffTint");
         Transform nametagPosition = Node("NametagPosition", t, 0f, 10f).transform;
         Transform healthTagPosition = Node("HealthTagPosition", t, 0f, -10f).transform;
         Transform leftWing = Node("LeftWing", t, -4f, 0f).transform;
@@ -203,7 +203,7 @@ public static partial class Scenes
     {
         GameObject go = BeginAsset("Star");
         go.layer = LayerStars;
-        Sprite(go, "Star");
+        SpriteOf(go, "Star");
         EndAsset("Star", go);
     }
 
@@ -220,7 +220,7 @@ public static partial class Scenes
     private static GameObject BuildShipDeath()
     {
         GameObject go = BeginAsset("ShipDeath");
-        Sprite(go, "Explosion");
+        SpriteOf(go, "Explosion");
         go.AddComponent<AudioSource>();
         DeathSound death = go.AddComponent<DeathSound>();
         death.myAnimator = go.AddComponent<Animator>();
@@ -232,7 +232,7 @@ public static partial class Scenes
     {
         GameObject go = BeginAsset(name);
         go.layer = layer;
-        Sprite(go, name);
+        SpriteOf(go, name);
         go.AddComponent<Rigidbody2D>();
         Circle(go, radius, true);
         go.AddComponent<T>();
@@ -252,7 +252,7 @@ public static partial class Scenes
         GameObject go = BeginAsset(name);
         go.layer = LayerAsteroids;
         go.transform.localScale = new Vector3(scale, scale, 1f);
-        Sprite(go, name);
+        SpriteOf(go, name);
         go.AddComponent<Rigidbody2D>();
         Circle(go, 1f, false);
         go.AddComponent<AudioSource>();
@@ -264,7 +264,7 @@ public static partial class Scenes
     {
         GameObject go = BeginAsset("Freighter");
         go.tag = "Freighter";
-        Sprite(go, "Freighter");
+        SpriteOf(go, "Freighter");
         go.AddComponent<Rigidbody2D>();
         Circle(go, 20f, false);
         go.AddComponent<AudioSource>();
@@ -272,7 +272,7 @@ public static partial class Scenes
         for (int i = 0; i < segments.Length; i++)
         {
             segments[i] = Node("HealthSegment" + (i + 1), go.transform, -20f + 10f * i, 25f);
-            Sprite(segments[i], "FreighterHealthSegment");
+            SpriteOf(segments[i], "FreighterHealthSegment");
         }
         go.AddComponent<Freighter>().HealthSegments = segments;
         return EndAsset("Prefabs/Freighter", go);

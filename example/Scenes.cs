@@ -1,7 +1,6 @@
 // The host's scenes: registers the Menu (build index 1) and Game (build index 2) scenes and the resources, built from
 // code as the Unity editor would have saved them. Scenes.Menu.cs, Scenes.Game.cs, Scenes.Prefabs.cs and Scenes.Art.cs
 // hold the parts. Register makes no console or input use, so the tests call it too.
-using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -156,10 +155,5 @@ public static partial class Scenes
     private static T[] Array<T>(params T[] items)
     {
         return items;
-    }
-
-    private static List<T> List<T>(params T[] items)
-    {
-        return new List<T>(items);
     }
 }
