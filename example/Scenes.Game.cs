@@ -1,6 +1,7 @@
 // The Game scene (build index 2): GameController with its prefabs, the camera that follows the player's ship, the input
 // handler, the zones, and the match's canvas: health, shield and energy bars, warning, countdown, top three, kill feed,
-// radar and freighter radar, the victory and loss panels with their stats and spectating buttons.
+// radar and freighter radar, the victory and loss panels with their stats and spectating buttons, the pause menu and
+// the settings.
 using TMPro;
 using UnityEngine;
 using UnityEngine.Rendering.Universal;
@@ -141,6 +142,15 @@ public static partial class Scenes
         Button("SpectateNext", loss.transform, 200f, -100f, ">", () => CameraFollow.instance.SpectateNewPlayer(true));
         LeaveButtons("Loss", loss.transform);
 
+        // The pause menu: back to the game, settings, leave the match for the menu, exit
+        GameObject pause = Panel("PausePanel", c, false);
+        Button("PauseButton", c, 880f, 500f, "Menu", () => pause.SetActive(!pause.activeSelf));
+        SettingsMenu settings = Settings(c, pause);
+        Button("ResumeButton", pause.transform, 0f, 120f, "Resume", () => pause.SetActive(false));
+        Button("PauseSettingsButton", pause.transform, 0f, 40f, "Settings", settings.OpenSettings);
+        Button("LeaveMatchButton", pause.transform, 0f, -40f, "Main Menu", () => UIHandler.instance.RestartGame());
+        Button("PauseExitButton", pause.transform, 0f, -120f, "Exit", () => UIHandler.instance.ExitGame());
+
         ui.SceneRejoiner = sceneRejoinerPrefab;
         ui.UIToDisablePreGame = Array(matchInfo, leadersObject, killfeedObject, radarObject);
         ui.menuButtons = Array<GameObject>();
@@ -154,7 +164,7 @@ public static partial class Scenes
     private static void Bar(string name, Transform parent, float x, float y)
     {
         GameObject frame = Node(name + "Frame", parent, x, y);
-        Picture(name, frame.transform, 0f, 0f, Art(name)).fillAmount = 1f;
+        Picture(name, frame.transform, 0f, 0f, Art(name)).fillAmount = 0f;
         LegacyLabel(name + "Text", frame.transform, 0f, 0f, "");
         Picture(name + "Outline", frame.transform, 0f, 0f, Art("BarOutline"));
     }

@@ -1,6 +1,6 @@
 // The Menu scene (build index 1): the managers kept across scenes (ControlCenter, AssetLabeler, SoundsLibrary), the
 // account, store, inventory and leaderboard handlers, and the menu's canvas: navbar, the pages NavbarHandler opens
-// (signed out and signed in home, login, sign up, password recovery, store, leaderboards), the settings panel and the
+// (signed out and signed in home, account (log in and sign up), password recovery, store, leaderboards), the settings panel and the
 // popups. UI elements sit at screen positions (y up) so that Tab finds the next field below.
 using PlayFab.ClientModels;
 using TMPro;
@@ -28,10 +28,6 @@ public static partial class Scenes
         Node("InputValidator", null).AddComponent<InputValidator>();
         UIHandler ui = Node("UIHandler", null).AddComponent<UIHandler>();
         AccountHandler accountHandler = Node("AccountHandler", null).AddComponent<AccountHandler>();
-        GameObject accountPageObject = Node("AccountPage", null);
-        accountPageObject.AddComponent<AudioSource>();
-        AccountPage account = accountPageObject.AddComponent<AccountPage>();
-        accountHandler.AccountPage = accountPageObject;
         StoreHandler store = Node("StoreHandler", null).AddComponent<StoreHandler>();
         InventoryHandler inventory = Node("InventoryHandler", null).AddComponent<InventoryHandler>();
         DisableDeveloperInfo developerInfo = Node("DeveloperInfo", null).AddComponent<DisableDeveloperInfo>();
@@ -76,16 +72,15 @@ public static partial class Scenes
         // ---- pages ----
         GameObject signedOut = Panel("SignedOutHomePage", c);
         GameObject signedIn = Panel("SignedInHomePage", c, false);
-        GameObject loginPage = Panel("LoginPage", c, false);
-        GameObject signupPage = Panel("SignupPage", c, false);
+        GameObject loginPage = Panel("AccountPage", c, false);
         GameObject recoveryPage = Panel("PasswordRecoveryPage", c, false);
-        GameObject storePage = Panel("StorePage", c, false);
+        GameObject storePage = Panel("StorePage", c); // active while the catalog comes in, closed by the home page at the end of start-up
         GameObject leaderboardPage = Panel("LeaderboardPage", c, false);
         navbar.SignedOutHomePage = signedOut;
         navbar.SignedInHomePage = signedIn;
         navbar.HomePage = signedOut;
         navbar.LoginPage = loginPage;
-        navbar.Pages = Array(signedOut, signedIn, loginPage, signupPage, recoveryPage, storePage, leaderboardPage);
+        navbar.Pages = Array(signedOut, signedIn, loginPage, recoveryPage, storePage, leaderboardPage);
 
         // Signed out home: play as a guest with a name and a free ship, or log in / sign up
         Transform home = signedOut.transform;
@@ -93,7 +88,7 @@ public static partial class Scenes
         Button("btn_connect", home, 0f, -180f, "Play", () => UIHandler.instance.JoinGame());
         Button("CustomizationButton", home, 0f, -260f, "Customize", () => UIHandler.instance.ActivateCustomization());
         Button("Login", home, -150f, -340f, "Log In", () => NavbarHandler.instance.OpenLoginPage());
-        Button("SignupButton", home, 150f, -340f, "Sign Up", () => NavbarHandler.instance.OpenPage(signupPage));
+        Button("HomeSignupButton", home, 150f, -340f, "Sign Up", () => NavbarHandler.instance.OpenLoginPage());
         GameObject shipChoices = Node("ShipChoices", home, -450f, -420f);
         for (int i = 0; i < FreeShipTypes.Length; i++)
         {
@@ -138,8 +133,11 @@ public static partial class Scenes
         inventory.ThrustInventoryField = thrustersBox.transform.Find("ThrustInventory").gameObject;
         inventory.SkinInventoryField = skinsBox.transform.Find("SkinInventory").gameObject;
 
-        // Login
-        Transform login = loginPage.transform;
+        // The account page: log in on the left, sign up on the right
+        loginPage.AddComponent<AudioSource>();
+        AccountPage account = loginPage.AddComponent<AccountPage>();
+        accountHandler.AccountPage = loginPage;
+        Transform login = Node("LoginPanel", loginPage.transform, -400f, 0f).transform;
         Label("LoginTitle", login, 0f, 280f, "Log In");
         account.LoginUsernameField = Field("LoginUsernameField", login, 0f, 200f, "Username", true);
         account.LoginPasswordField = Field("LoginPasswordField", login, 0f, 120f, "Password");
@@ -147,14 +145,11 @@ public static partial class Scenes
         account.LoginErrorMessageField = Label("LoginErrorMessage", login, 0f, -40f, "");
         account.AccountNotFoundText = Label("AccountNotFoundText", login, 0f, -100f, "Account not found. Sign up?").gameObject;
         account.AccountNotFoundText.SetActive(false);
-        Button("SignupLink", login, 0f, -160f, "Create an account", () => NavbarHandler.instance.OpenPage(signupPage));
         Button("ForgotPasswordButton", login, 0f, -220f, "Forgot password?", () => NavbarHandler.instance.OpenPage(recoveryPage));
         Button("LoginBackButton", login, 0f, -300f, "Back", account.LoginBack);
-
-        // Sign up
-        Transform signup = signupPage.transform;
+        Transform signup = Node("SignupPanel", loginPage.transform, 400f, 0f).transform;
         Label("SignupTitle", signup, 0f, 280f, "Sign Up");
-        account.SignupUsernameField = Field("SignupUsernameField", signup, 0f, 200f, "Username", true);
+        account.SignupUsernameField = Field("SignupUsernameField", signup, 0f, 200f, "Username");
         account.SignupUsernameField.onEndEdit.AddListener(text => account.ValidateUsername());
         account.SignupEmailField = Field("SignupEmailField", signup, 0f, 120f, "Email");
         account.SignupEmailField.onEndEdit.AddListener(text => account.ValidateEmail());
@@ -164,7 +159,7 @@ public static partial class Scenes
         account.SignupConfirmPasswordField.onEndEdit.AddListener(text => account.ValidatePasswords());
         account.SignupButtonGameObject = Button("SignupButton", signup, 0f, -120f, "Sign Up", account.Signup).gameObject;
         account.SignupErrorMessageField = Label("SignupErrorMessage", signup, 0f, -200f, "");
-        Button("SignupBackButton", signup, 0f, -280f, "Back", account.SignupBack);
+        Button("SignupBackButton", signup, 0f, -300f, "Clear", account.SignupBack);
 
         // Password recovery
         Transform recovery = recoveryPage.transform;
@@ -229,27 +224,7 @@ public static partial class Scenes
         leaderboard.SignupText.AddComponent<FlashingText>().ColorsToFlashBetween = Array(Color.red, Color.magenta, Color.green);
 
         // Settings, over the page
-        GameObject settingsObject = Panel("SettingsPanel", c, false);
-        SettingsMenu settings = settingsObject.AddComponent<SettingsMenu>();
-        Transform set = settingsObject.transform;
-        Label("SettingsTitle", set, 0f, 280f, "Settings");
-        Label("QualityTitle", set, -400f, 200f, "Quality");
-        Button("QualityLeft", set, -200f, 200f, "<", () => settings.QualityDirection(true));
-        settings.QualityDropdown = Dropdown("QualityDropdown", set, 0f, 200f, index => settings.QualityDropdownChanged());
-        Button("QualityRight", set, 200f, 200f, ">", () => settings.QualityDirection(false));
-        Label("AATitle", set, -400f, 120f, "Anti-aliasing");
-        Button("AALeft", set, -200f, 120f, "<", () => settings.AADirection(true));
-        settings.AADropdown = Dropdown("AADropdown", set, 0f, 120f, index => settings.AADropdownChanged());
-        Button("AARight", set, 200f, 120f, ">", () => settings.AADirection(false));
-        settings.VsyncToggle = Toggle("VsyncToggle", set, 0f, 40f, "VSync", false, on => settings.VsyncToggleChanged());
-        Label("VolumeTitle", set, -400f, -40f, "Master volume");
-        settings.MasterVolumeSlider = Slider("MasterVolumeSlider", set, 0f, -40f, value => settings.MasterVolumeChanged());
-        GameObject credits = Panel("CreditsTab", set);
-        settings.CreditsTab = credits;
-        settings.CreditsText = Label("CreditsText", credits.transform, 0f, 0f, "FinalPilot.51.8g\nClient 1.0g\nThanks for playing!");
-        Button("CreditsCloseButton", credits.transform, 0f, -200f, "Close", () => credits.SetActive(false));
-        Button("CreditsButton", set, 0f, -120f, "Credits", () => credits.SetActive(true));
-        settings.backButton = Button("SettingsBackButton", set, 0f, -200f, "Back", settings.CloseSettings).gameObject;
+        SettingsMenu settings = Settings(c, null);
 
         // Sign out popup, opened from the navbar's login button when logged in
         GameObject signoutPopup = Panel("SignoutPopup", c, false);
@@ -301,6 +276,37 @@ public static partial class Scenes
         ui.CustomizationShipScale = new Vector3(1.5f, 1.5f, 1f);
         SetPrivate(developerInfo, "StuffToDisable", Array(ipLabel.gameObject, ipField.gameObject, ipDropdown.gameObject, portLabel.gameObject, portField.gameObject, ipClear.gameObject, null));
         developerInfo.DebugConsole = debugConsole;
+    }
+
+    // The settings panel of both scenes (closed until opened): quality and anti-aliasing with their arrows, vsync,
+    // master volume, credits; the back button (hidden in the match) and the close button close it, in the match back
+    // to the game past the pause panel
+    private static SettingsMenu Settings(Transform parent, GameObject pausePanel)
+    {
+        GameObject settingsObject = Panel("SettingsPanel", parent, false);
+        SettingsMenu settings = settingsObject.AddComponent<SettingsMenu>();
+        settings.pausePanel = pausePanel;
+        Transform set = settingsObject.transform;
+        Label("SettingsTitle", set, 0f, 280f, "Settings");
+        Button("SettingsCloseButton", set, 400f, 280f, "X", settings.CloseSettings);
+        Label("QualityTitle", set, -400f, 200f, "Quality");
+        Button("QualityLeft", set, -200f, 200f, "<", () => settings.QualityDirection(true));
+        settings.QualityDropdown = Dropdown("QualityDropdown", set, 0f, 200f, index => settings.QualityDropdownChanged());
+        Button("QualityRight", set, 200f, 200f, ">", () => settings.QualityDirection(false));
+        Label("AATitle", set, -400f, 120f, "Anti-aliasing");
+        Button("AALeft", set, -200f, 120f, "<", () => settings.AADirection(true));
+        settings.AADropdown = Dropdown("AADropdown", set, 0f, 120f, index => settings.AADropdownChanged());
+        Button("AARight", set, 200f, 120f, ">", () => settings.AADirection(false));
+        settings.VsyncToggle = Toggle("VsyncToggle", set, 0f, 40f, "VSync", false, on => settings.VsyncToggleChanged());
+        Label("VolumeTitle", set, -400f, -40f, "Master volume");
+        settings.MasterVolumeSlider = Slider("MasterVolumeSlider", set, 0f, -40f, value => settings.MasterVolumeChanged());
+        Button("CreditsButton", set, 0f, -120f, "Credits", () => settings.CreditsTab.SetActive(true));
+        settings.backButton = Button("SettingsBackButton", set, 0f, -200f, "Back", settings.CloseSettings).gameObject;
+        GameObject credits = Panel("CreditsTab", set, false);
+        settings.CreditsTab = credits;
+        settings.CreditsText = Label("CreditsText", credits.transform, 0f, 0f, "FinalPilot.51.8g\nClient 1.0g\nThanks for playing!");
+        Button("CreditsCloseButton", credits.transform, 0f, -280f, "Close", () => credits.SetActive(false));
+        return settings;
     }
 
     // A box of the signed-in carousel: a title and the grid the inventory fills
