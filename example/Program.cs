@@ -193,7 +193,7 @@ public static class Program
 
     // ---- commands ----
 
-    private static void Click(string name)
+    public static void Click(string name)
     {
         GameObject go = Target("click", name, o => true);
         if (go == null)
@@ -234,7 +234,7 @@ public static class Program
         });
     }
 
-    private static void Type(string rest)
+    public static void Type(string rest)
     {
         string[] parts = rest.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
         string name = parts.Length > 0 ? parts[0] : string.Empty;
@@ -270,7 +270,7 @@ public static class Program
         });
     }
 
-    private static void Set(string rest)
+    public static void Set(string rest)
     {
         string[] parts = rest.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
         string name = parts.Length > 0 ? parts[0] : string.Empty;
@@ -315,7 +315,7 @@ public static class Program
         });
     }
 
-    private static void Key(string rest)
+    public static void Key(string rest)
     {
         string[] parts = rest.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length == 0)

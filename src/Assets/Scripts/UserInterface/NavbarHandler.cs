@@ -22,9 +22,9 @@ public class NavbarHandler : MonoBehaviour
 
     void Start()
     {
-        // Back in the menu after a match: show the signed in player again and reload the inventory of the new menu.
-        // (At the first start nobody has logged in yet and ControlCenter's title data login is still going on.)
-        if (!string.IsNullOrEmpty(PersistentData.MyPlayerPlayfabID))
+        // Back in the menu after a match: show the player's login again, reload the inventory of the new menu and open the home page.
+        // (At the first start ControlCenter's title data login is still going on and opens the home page itself.)
+        if (GameController.GameParametersSetup)
         {
             ControlCenter.instance.NavbarLoginCheck();
             ControlCenter.instance.UpdateKlinkBalance();
