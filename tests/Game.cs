@@ -1,7 +1,9 @@
+using Assets.Scripts;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-// Starts the game as the host does: a fresh engine and backend, the host's scenes, the Menu scene loaded and started up.
+// Starts the game as the host does, as in a fresh process: the engine, the backend and the game's start-up statics
+// reset, the host's scenes, the Menu scene loaded and started up.
 // The tests drive it with the host's own commands (Program.Click, Type, Set, Key).
 public static class Game
 {
@@ -11,6 +13,18 @@ public static class Game
     {
         Host.Reset();
         PlayFab.Backend.Load(titleFile);
+        PlayerPrefs.DeleteAll();
+        ControlCenter.ControlCenterAwoke = false;
+        GameController.GameParametersSetup = false;
+        GameController.ServerIP = string.Empty;
+        GameController.ServerPort = 0;
+        PersistentData.ServerIP = string.Empty;
+        PersistentData.ServerPort = 8888;
+        PersistentData.MyPlayerName = string.Empty;
+        PersistentData.Klinks = 0;
+        PersistentData.IsPlayerAdmin = false;
+        PersistentData.ClientRequestsServerToEndGame = false;
+        PersistentData.ErrorMessageForMenu = string.Empty;
         if (!registered)
         {
             Scenes.Register();
