@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Assets.Scripts;
@@ -235,5 +236,98 @@ public class BackendTests : IDisposable
         Assert.Contains("Username not available", Text("SignupErrorMessage"));
         Assert.True(IsMarked("SignupUsernameField"));
         Assert.False(IsMarked("SignupEmailField"));
+    }
+
+    [Fact]
+    public void RecoveryEmailGoesOnlyToAKnownAddress()
+    {
+        Game.StartMenu();
+        Program.Click("Login");
+        Program.Click("ForgotPasswordButton");
+        Program.Type("RecoveryEmailField nobody@mail.example");
+        Program.Click("SendRecoveryButton");
+        Host.Run(0.5f);
+        Assert.Contains("Unable to send", Text("RecoveryResultText"));
+
+        Program.Type("RecoveryEmailField nova@finalpilot.example");
+        Program.Click("SendRecoveryButton");
+        Host.Run(0.5f);
+        Assert.Contains("Recovery e-mail sent", Text("RecoveryResultText"));
+    }
+
+    [Fact]
+    public void LeaderboardsRankThePilotsAndShowThePlayersOwnSpot()
+    {
+        Game.StartMenu();
+        Program.Click("LeaderboardButton");
+        Assert.NotNull(GameObject.Find("SignupText"));
+        Assert.Null(GameObject.Find("PlayerEntry"));
+
+        Program.Click("HomeButton");
+        LogIn("vega", "Pilot1234");
+        Program.Click("LeaderboardButton");
+        Host.Run(0.5f);
+        LeaderboardItem[] kills = Game.Find<LeaderboardHandler>("LeaderboardPage").kLayoutGroupParent.GetComponentsInChildren<LeaderboardItem>();
+        Assert.Equal(new[] { "Nova", "Orion", "Vega" }, kills.Take(3).Select(item => item.NameText.text));
+        Assert.Equal("240", kills[0].DataText.text);
+        Assert.Equal("3", Game.Find<LeaderboardItem>("PlayerEntry").RankText.text);
+        Assert.Null(GameObject.Find("SignupText"));
+
+        Program.Click("WinsTab");
+        Host.Run(0.5f);
+        Assert.Equal("Orion", Game.Find<LeaderboardHandler>("LeaderboardPage").wLayoutGroupParent.GetComponentsInChildren<LeaderboardItem>()[0].NameText.text);
+        Assert.Equal("4", Game.Find<LeaderboardItem>("PlayerEntry").RankText.text);
+    }
+
+    [Fact]
+    public void BuyKlinksOpensThePaymentPageWithTheTokenAndCreditsNothing()
+    {
+        Game.StartMenu();
+        Program.Click("BuyKlinksButton");
+        Assert.NotNull(GameObject.Find("LoginPanel")); // logged out: the login page instead
+
+        LogIn("nova", "Pilot1234");
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            Program.Click("BuyKlinksButton");
+            Host.Run(6f); // the balance check runs every 2.5 s
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        Assert.Matches(@"Application\.OpenURL: https://secure\.xsolla\.com/paystation2/\?access_token=\w+", log.ToString());
+        Assert.Contains("CheckOnPurchase co-routine checking klink balance", log.ToString());
+        Assert.Equal(800, PersistentData.Klinks);
+    }
+
+    [Fact]
+    public void InventorySelectsOwnedCosmeticsAndLogOutForgetsThePlayer()
+    {
+        Game.StartMenu();
+        LogIn("admin", "AdminPass1");
+        Assert.True(PersistentData.IsPlayerAdmin);
+
+        Program.Click("ShipArrow");
+        Program.Click("RedIcon");
+        Program.Click("ThrusterPulseRedIcon");
+        Assert.Equal("ShipArrow", PersistentData.PlayerShipKey);
+        Assert.Equal("Red", PersistentData.PlayerSkinKey);
+        Assert.Equal("ThrusterPulseRed", PersistentData.PlayerThrustKey);
+        Assert.False(PersistentData.UsingDualColor);
+
+        Program.Click("DualRedBlueIcon");
+        Assert.True(PersistentData.UsingDualColor);
+        Assert.Equal("DualRedBlue", PersistentData.PlayerDualColorSkinKey);
+
+        Program.Click("NavbarLogin");
+        Program.Click("SignoutConfirmButton");
+        Host.Run(0.5f);
+        Assert.False(ControlCenter.IsPlayerLoggedIn);
+        Assert.Equal("Log In", NavbarName());
+        Assert.NotNull(GameObject.Find("SignedOutHomePage"));
     }
 }

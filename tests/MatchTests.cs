@@ -235,7 +235,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>, IDisposable
         Game.StartMenu(server.TitleFile);
         Program.Type("NameInput " + PilotName);
         Program.Click("btn_connect");
-        RunUntil(() => SceneManager.GetActiveScene().buildIndex == Scenes.GameIndex && Controller.PlayerShipID >= 0, 15f);
+        RunUntil(() => SceneManager.GetActiveScene().buildIndex == Scenes.GameIndex && Controller.PlayerShipID >= 0 && Controller.TimeToGameStart > 0, 15f);
         Assert.True(Controller.PlayerShipID >= 0, "the client got no ship id; server log:\n" + server.Log);
     }
 
@@ -285,6 +285,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>, IDisposable
         Assert.Equal(PilotName, Plain(Controller.PlayerNames[id]));
         Assert.True(Controller.InPregame);
         Assert.InRange(Controller.TimeToGameStart, 0.1f, GameParameters.TimeToGameFastStart);
+        Host.Run(0.1f);
         Assert.True(Vector2.Distance(Controller.myStartingSpot, ship.GetPosition()) < 0.01f, "the ship is not at its spawn spot");
         Assert.Contains("Match Starts In", Game.Find<TMPro.TextMeshProUGUI>("CountdownText").text);
 

@@ -165,4 +165,42 @@ public class WorldTests : IDisposable
         Assert.True(bullet == null);
         Assert.Equal("Game", SceneManager.GetActiveScene().name);
     }
+
+    [Fact]
+    public void AdminKeysToggleDebugInfoFreeTheCameraZoomAndMakeACrystal()
+    {
+        Ship ship = StartMatch();
+        PersistentData.IsPlayerAdmin = true; // as the admin group's membership sets it at log in
+        Host.Run(0.1f);
+        Assert.True(PersistentData.DebugInfoDisplayed);
+        Program.Key("LeftAlt+BackQuote");
+        Assert.False(PersistentData.DebugInfoDisplayed);
+
+        Camera camera = Camera.main;
+        float size = camera.orthographicSize;
+        Scroll();
+        Assert.Equal(size, camera.orthographicSize); // locked for players
+        Program.Key("LeftAlt+S");
+        Scroll();
+        Assert.True(camera.orthographicSize < size);
+
+        // V hides the name tags' layer from the camera, and shows it again
+        int mask = camera.cullingMask;
+        Program.Key("V");
+        Assert.Equal(mask ^ (1 << LayerMask.NameToLayer("Nametags")), camera.cullingMask);
+
+        Program.Key("LeftAlt+Alpha5");
+        SpaceObject crystal = GameController.instance.AllSpaceGameObjects[GameParameters.HealthCrystalStartIndex];
+        Assert.True(crystal != null && crystal.gameObject.activeSelf);
+        Assert.True(Vector2.Distance(ship.GetPosition() + new Vector2(10f, 10f), crystal.GetPosition()) < 1f);
+        PersistentData.ScrollWheelUnlocked = false;
+        PersistentData.DebugInfoDisplayed = false;
+    }
+
+    private static void Scroll()
+    {
+        Host.SetAxis("Mouse ScrollWheel", 1f);
+        Host.Frame();
+        Host.SetAxis("Mouse ScrollWheel", 0f);
+    }
 }
