@@ -23,6 +23,9 @@ public static class Game
         PersistentData.MyPlayerName = string.Empty;
         PersistentData.Klinks = 0;
         PersistentData.IsPlayerAdmin = false;
+        PersistentData.DebugInfoDisplayed = false;
+        PersistentData.IngameDebugConsole = null;
+        PersistentData.ScrollWheelUnlocked = false;
         PersistentData.ClientRequestsServerToEndGame = false;
         PersistentData.ErrorMessageForMenu = string.Empty;
         if (!registered)

@@ -291,6 +291,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>, IDisposable
 
         // The countdown runs out: the server's begin reaches the game.
         RunUntil(() => !Controller.InPregame, GameParameters.TimeToGameFastStart + 3f);
+        Host.Run(0.1f); // the countdown hides on the next fixed step
         Assert.False(Controller.InPregame);
         Assert.True(Controller.GameStarted);
         Assert.False(Controller.gameOver);

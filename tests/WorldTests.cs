@@ -193,8 +193,6 @@ public class WorldTests : IDisposable
         SpaceObject crystal = GameController.instance.AllSpaceGameObjects[GameParameters.HealthCrystalStartIndex];
         Assert.True(crystal != null && crystal.gameObject.activeSelf);
         Assert.True(Vector2.Distance(ship.GetPosition() + new Vector2(10f, 10f), crystal.GetPosition()) < 1f);
-        PersistentData.ScrollWheelUnlocked = false;
-        PersistentData.DebugInfoDisplayed = false;
     }
 
     private static void Scroll()
