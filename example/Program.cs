@@ -239,7 +239,7 @@ public static class Program
         string[] parts = rest.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
         string name = parts.Length > 0 ? parts[0] : string.Empty;
         string text = parts.Length > 1 ? parts[1] : string.Empty;
-        GameObject go = Target("type", name, o => o.GetComponent<TMP_InputField>() != null || o.GetComponent<InputField>() != null);
+        GameObject go = Target("type", name, o => o.GetComponent<InputField>() != null);
         if (go == null)
         {
             return;
@@ -247,25 +247,13 @@ public static class Program
         Act(() =>
         {
             PointAt(go);
-            TMP_InputField field = go.GetComponent<TMP_InputField>();
-            if (field != null)
+            InputField field = go.GetComponent<InputField>(); // a TextMesh Pro field or a legacy one
+            if (Usable("type", field))
             {
-                if (Usable("type", field))
-                {
-                    field.Select();
-                    field.ActivateInputField();
-                    field.text = text;
-                    field.DeactivateInputField();
-                }
-                return;
-            }
-            InputField legacy = go.GetComponent<InputField>();
-            if (Usable("type", legacy))
-            {
-                legacy.Select();
-                legacy.ActivateInputField();
-                legacy.text = text;
-                legacy.DeactivateInputField();
+                field.Select();
+                field.ActivateInputField();
+                field.text = text;
+                field.DeactivateInputField();
             }
         });
     }
@@ -406,11 +394,10 @@ public static class Program
         {
             return name + ": " + (toggle.isOn ? "[x] " : "[ ] ") + Labels(go);
         }
-        TMP_InputField field = go.GetComponent<TMP_InputField>();
-        InputField legacy = go.GetComponent<InputField>();
-        if (field != null || legacy != null)
+        InputField field = go.GetComponent<InputField>();
+        if (field != null)
         {
-            string text = field != null ? field.text : legacy.text;
+            string text = field.text;
             if (text.Length > 0)
             {
                 TextMeshProUGUI shown = go.transform.Find("Text")?.GetComponent<TextMeshProUGUI>();

@@ -19,13 +19,13 @@ namespace UnityEngine.UI
         }
 
         private string m_Text = string.Empty;
-        private bool m_Focused;
+        protected bool m_Focused;
 
         public SubmitEvent onEndEdit = new SubmitEvent();
 
         public OnChangeEvent onValueChanged = new OnChangeEvent();
 
-        public string text
+        public virtual string text
         {
             get { return m_Text; }
             set

@@ -1,91 +1,34 @@
-// Stand-in for TextMesh Pro's TMP_InputField (TMPro): text (a change raises onValueChanged); a click or selection
-// focuses it, Return while focused or DeactivateInputField (also on deselect) ends the edit, raising onEndEdit.
-using System;
+// Stand-in for TextMesh Pro's TMP_InputField (TMPro): the legacy InputField's text, events and editing (built on it
+// here so both share them), plus a caret; a click also focuses it, and Return while focused ends the edit.
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_InputField : Selectable, IPointerClickHandler
+    public class TMP_InputField : InputField, IPointerClickHandler
     {
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
-        private string m_Text = string.Empty;
-        private bool m_Focused;
         private int m_CaretPosition;
 
-        public SubmitEvent onEndEdit = new SubmitEvent();
-
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-
-        public string text
+        public override string text
         {
-            get { return m_Text; }
+            get { return base.text; }
             set
             {
-                string newText = value ?? string.Empty;
-                if (m_Text == newText)
-                {
-                    return;
-                }
-                m_Text = newText;
-                m_CaretPosition = Mathf.Min(m_CaretPosition, m_Text.Length);
-                onValueChanged.Invoke(m_Text);
+                base.text = value;
+                m_CaretPosition = Mathf.Min(m_CaretPosition, base.text.Length);
             }
-        }
-
-        public bool isFocused
-        {
-            get { return m_Focused; }
         }
 
         public int caretPosition
         {
             get { return m_CaretPosition; }
-            set { m_CaretPosition = Mathf.Clamp(value, 0, m_Text.Length); }
-        }
-
-        public void ActivateInputField()
-        {
-            if (IsActive() && IsInteractable())
-            {
-                m_Focused = true;
-            }
-        }
-
-        public void DeactivateInputField()
-        {
-            if (!m_Focused)
-            {
-                return;
-            }
-            m_Focused = false;
-            onEndEdit.Invoke(m_Text);
+            set { m_CaretPosition = Mathf.Clamp(value, 0, text.Length); }
         }
 
         public void OnPointerClick(PointerEventData eventData)
         {
             ActivateInputField();
-        }
-
-        public override void OnSelect(BaseEventData eventData)
-        {
-            ActivateInputField();
-        }
-
-        public override void OnDeselect(BaseEventData eventData)
-        {
-            DeactivateInputField();
         }
 
         private void OnDisable()
