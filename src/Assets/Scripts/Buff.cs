@@ -48,7 +48,7 @@ public class Buff : SpaceObject
             BuffType type = (BuffType)i;
             int id = GameParameters.BuffStartIndex + i;
 
-            Buff buff = GameController.instance.AllSpaceGameObjects[id] as Buff;
+            Buff buff = GetBuff(type);
             if (buff == null)
             {
                 buff = Instantiate(GameController.instance.BuffPrefab, Vector3.zero, Quaternion.identity);

@@ -51,8 +51,7 @@ public class StoreDisplayShip : MonoBehaviour
     public void SetShipSkin(string skinKey)
     {
         SkinKey = skinKey;
-        ShipImage.sprite = AssetLabeler.instance.ShipSpriteLabelsDict[ShipKey];
-        SetSkinTexture(SkinKey);
+        SetShipDesign(ShipKey);
     }
 
     // dualColorKey is the ship's key followed by the dual colour skin's key, as the dual colour sprites are labelled
