@@ -227,11 +227,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (c.enabledState)
-                {
-                    c.enabledState = false;
-                    Send(c, "OnDisable");
-                }
+                Disable(c);
                 if (c is MonoBehaviour mb)
                 {
                     StopCoroutines(mb, null);
@@ -256,10 +252,18 @@ namespace UnityEngine
                     Awaken(b);
                 }
             }
-            else if (b.enabledState)
+            else
             {
-                b.enabledState = false;
-                Send(b, "OnDisable");
+                Disable(b);
+            }
+        }
+
+        private static void Disable(Component c)
+        {
+            if (c.enabledState)
+            {
+                c.enabledState = false;
+                Send(c, "OnDisable");
             }
         }
 
@@ -327,11 +331,7 @@ namespace UnityEngine
             {
                 foreach (Component c in g.components.ToArray())
                 {
-                    if (c.enabledState)
-                    {
-                        c.enabledState = false;
-                        Send(c, "OnDisable");
-                    }
+                    Disable(c);
                 }
             }
             foreach (GameObject g in tree)
@@ -377,11 +377,7 @@ namespace UnityEngine
             {
                 return;
             }
-            if (c.enabledState)
-            {
-                c.enabledState = false;
-                Send(c, "OnDisable");
-            }
+            Disable(c);
             if (c.awoken)
             {
                 Send(c, "OnDestroy");
