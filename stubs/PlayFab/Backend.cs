@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
@@ -109,12 +110,17 @@ namespace PlayFab
         {
             return new PlayFabAuthenticationContext
             {
-                ClientSessionTicket = account.PlayFabId + "-" + Title.TitleId,
+                ClientSessionTicket = SessionTicket(account),
                 PlayFabId = account.PlayFabId,
                 EntityToken = EntityToken(Account.EntityType, account.EntityId),
                 EntityId = account.EntityId,
                 EntityType = Account.EntityType
             };
+        }
+
+        private static string SessionTicket(Account account)
+        {
+            return account.PlayFabId + "-" + Title.TitleId;
         }
 
         internal static string EntityToken(string type, string id)
@@ -128,7 +134,7 @@ namespace PlayFab
             Account account = null;
             if (context != null && context.ClientSessionTicket != null)
             {
-                account = Accounts.Find(a => context.ClientSessionTicket == a.PlayFabId + "-" + Title.TitleId);
+                account = Accounts.Find(a => context.ClientSessionTicket == SessionTicket(a));
             }
             if (account == null)
             {
@@ -180,14 +186,7 @@ namespace PlayFab
         // Players holding the statistic, highest first (ties in the order the accounts were made).
         internal static List<Account> Ranking(string statistic)
         {
-            List<Account> ranked = Accounts.FindAll(a => a.Statistics.ContainsKey(statistic));
-            List<Account> sorted = new List<Account>();
-            foreach (Account account in ranked)
-            {
-                int index = sorted.FindIndex(s => s.Statistics[statistic] < account.Statistics[statistic]);
-                sorted.Insert(index < 0 ? sorted.Count : index, account);
-            }
-            return sorted;
+            return Accounts.FindAll(a => a.Statistics.ContainsKey(statistic)).OrderByDescending(a => a.Statistics[statistic]).ToList();
         }
     }
 

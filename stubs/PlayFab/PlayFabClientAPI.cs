@@ -273,10 +273,16 @@ namespace PlayFab
             }, resultCallback, errorCallback);
         }
 
-        private static PlayerLeaderboardEntry Entry(Account account, string statistic, int position)
+        // The ranking's entries from position `start` on, at most `count` of them.
+        private static List<PlayerLeaderboardEntry> Entries(List<Account> ranking, string statistic, int start, int count)
         {
-            account.Statistics.TryGetValue(statistic, out int value);
-            return new PlayerLeaderboardEntry { DisplayName = account.DisplayName, Position = position, StatValue = value };
+            List<PlayerLeaderboardEntry> leaderboard = new List<PlayerLeaderboardEntry>();
+            for (int i = start; i < ranking.Count && leaderboard.Count < count; i++)
+            {
+                ranking[i].Statistics.TryGetValue(statistic, out int value);
+                leaderboard.Add(new PlayerLeaderboardEntry { DisplayName = ranking[i].DisplayName, Position = i, StatValue = value });
+            }
+            return leaderboard;
         }
 
         public static void GetLeaderboard(GetLeaderboardRequest request, Action<GetLeaderboardResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -286,12 +292,7 @@ namespace PlayFab
                 Player(request.AuthenticationContext);
                 List<Account> ranking = Backend.Ranking(request.StatisticName);
                 int count = request.MaxResultsCount ?? 10;
-                List<PlayerLeaderboardEntry> leaderboard = new List<PlayerLeaderboardEntry>();
-                for (int i = Math.Max(0, request.StartPosition); i < ranking.Count && leaderboard.Count < count; i++)
-                {
-                    leaderboard.Add(Entry(ranking[i], request.StatisticName, i));
-                }
-                return new GetLeaderboardResult { Leaderboard = leaderboard };
+                return new GetLeaderboardResult { Leaderboard = Entries(ranking, request.StatisticName, Math.Max(0, request.StartPosition), count) };
             }, resultCallback, errorCallback);
         }
 
@@ -308,12 +309,7 @@ namespace PlayFab
                 }
                 int count = request.MaxResultsCount ?? 10;
                 int start = Math.Max(0, Math.Min(ranking.IndexOf(account) - (count - 1) / 2, ranking.Count - count));
-                List<PlayerLeaderboardEntry> leaderboard = new List<PlayerLeaderboardEntry>();
-                for (int i = start; i < ranking.Count && leaderboard.Count < count; i++)
-                {
-                    leaderboard.Add(Entry(ranking[i], request.StatisticName, i));
-                }
-                return new GetLeaderboardAroundPlayerResult { Leaderboard = leaderboard };
+                return new GetLeaderboardAroundPlayerResult { Leaderboard = Entries(ranking, request.StatisticName, start, count) };
             }, resultCallback, errorCallback);
         }
 
