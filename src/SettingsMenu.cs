@@ -110,7 +110,6 @@ public class SettingsMenu : MonoBehaviour
     public void VsyncToggleChanged()
     {
         QualitySettings.vSyncCount = VsyncToggle.isOn ? 1 : 0;
-        QualitySettings.vSyncCount = 0;
     }
 
     public void MasterVolumeChanged()

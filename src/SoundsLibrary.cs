@@ -52,7 +52,7 @@ public class SoundsLibrary : MonoBehaviour
 
     void Awake()
     {
-        if (s_Instance != null)
+        if (s_Instance != null && s_Instance != this)
         {
             // If another copy was already constructed (for example from its own Awake()),
             // warn about it here and discard this one.

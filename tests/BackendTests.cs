@@ -226,9 +226,13 @@ public class BackendTests : IDisposable
         Assert.Contains("Passwords must match", Text("SignupErrorMessage"));
         Assert.False(Game.Find<Button>("SignupButton").interactable);
 
-        // the fields right, but the user name is taken: the backend's error, on the user name field
+        // the other fields right, the confirmation left empty: no sign up yet
         Program.Type("SignupUsernameField nova");
         Program.Type("SignupEmailField comet@mail.example");
+        Program.Type("SignupConfirmPasswordField");
+        Assert.False(Game.Find<Button>("SignupButton").interactable);
+
+        // the fields right, but the user name is taken: the backend's error, on the user name field
         Program.Type("SignupConfirmPasswordField Pilot1234");
         Program.Click("SignupButton");
         Host.Run(0.5f);
@@ -258,7 +262,10 @@ public class BackendTests : IDisposable
     [Fact]
     public void LeaderboardsRankThePilotsAndShowThePlayersOwnSpot()
     {
-        Game.StartMenu();
+        // Rigel never had a kills statistic: an increment starts it from zero
+        Game.StartMenu(TitleCopy(title => title["Players"][5]["Statistics"] = new JObject()));
+        ControlCenter.instance.IncrementLeaderboardData("5EED000000000005", LeaderboardHandler.kStatisticName, 3);
+        Host.Run(0.5f);
         Program.Click("LeaderboardButton");
         Assert.NotNull(GameObject.Find("SignupText"));
         Assert.Null(GameObject.Find("PlayerEntry"));
@@ -270,6 +277,7 @@ public class BackendTests : IDisposable
         LeaderboardItem[] kills = Game.Find<LeaderboardHandler>("LeaderboardPage").kLayoutGroupParent.GetComponentsInChildren<LeaderboardItem>();
         Assert.Equal(new[] { "Nova", "Orion", "Vega" }, kills.Take(3).Select(item => item.NameText.text));
         Assert.Equal("240", kills[0].DataText.text);
+        Assert.Equal("3", kills.Single(item => item.NameText.text == "Rigel").DataText.text);
         Assert.Equal("3", Game.Find<LeaderboardItem>("PlayerEntry").RankText.text);
         Assert.Null(GameObject.Find("SignupText"));
 

@@ -102,6 +102,15 @@ public class EngineTests
         controller.UpdateTopLeaders(12);
         Assert.Equal(new[] { "Pilot12 6", "Pilot7 5", "Pilot9 4" }, new[] { Row(1), Row(2), Row(3) });
         Assert.Equal(4, controller.LeaderboardLowestKills);
+
+        // Fewer than three names (every other ship shares one): the board shows the two
+        for (int i = 0; i < controller.PlayerNames.Length; i++)
+        {
+            controller.PlayerNames[i] = i == 12 ? "Pilot12" : "Pilot";
+        }
+        controller.UpdateTopLeaders(12);
+        Assert.Equal(new[] { "Pilot12 6", "Pilot 0" }, new[] { Row(1), Row(2) });
+        Assert.Equal(0, controller.LeaderboardLowestKills);
     }
 
     [Fact]

@@ -11,6 +11,7 @@ public class InputValidatorTests
         Assert.True(validator.ValidateInput("Pilot_51-b"));
         Assert.False(validator.ValidateInput("pilot 51"));
         Assert.Equal("Pilot", validator.ValidateCharacters("Pilot!"));
+        Assert.Equal("Pilot51", validator.ValidateCharacters("Pi lot#51"));
     }
 
     [Fact]
@@ -19,6 +20,8 @@ public class InputValidatorTests
         Assert.True(validator.ValidatePasswordInput("a(b).c!"));
         Assert.False(validator.ValidatePasswordInput("!abc"));
         Assert.False(validator.ValidatePasswordInput("ab c"));
+        Assert.False(validator.ValidatePasswordInput(string.Empty));
         Assert.Equal(string.Empty, validator.ValidatePasswordCharacters("!"));
+        Assert.Equal("Secret(99)", validator.ValidatePasswordCharacters("Sec ret(9#9)"));
     }
 }

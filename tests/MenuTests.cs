@@ -22,6 +22,9 @@ public class MenuTests
         Program.Click("AARight");
         Assert.Equal(antiAliasing + 1, PersistentData.AntiAliasing);
 
+        Program.Set("VsyncToggle on");
+        Assert.Equal(1, QualitySettings.vSyncCount);
+
         Program.Set("MasterVolumeSlider 0.25");
         Assert.Equal(0.25f, PersistentData.VolumeLevel);
         Assert.Equal(0.25f, PlayerPrefs.GetFloat("VolumeLevel"));

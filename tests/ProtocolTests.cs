@@ -35,6 +35,16 @@ public class ProtocolTests
     }
 
     [Fact]
+    public void PlayerDataKeepsTheNicknameThroughSerializeAndDeserialize()
+    {
+        PlayerData.PlayerNickame = "Nova";
+        string saved = new PlayerData().Serialize();
+        PlayerData.PlayerNickame = null;
+        PlayerData.Deserialize(saved);
+        Assert.Equal("Nova", PlayerData.PlayerNickame);
+    }
+
+    [Fact]
     public void BrokenDeflateDataReadsAsNull()
     {
         Assert.Null(Compression.DecompressToString(new byte[] { 1, 2, 3, 4, 5 }, 5));

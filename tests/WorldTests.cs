@@ -189,9 +189,13 @@ public class WorldTests : IDisposable
         Program.Key("V");
         Assert.Equal(mask ^ (1 << LayerMask.NameToLayer("Nametags")), camera.cullingMask);
 
+        // Alt+5 makes a crystal worth 10 in the first free slot, here one a synced crystal (worth 5) left when picked up
+        HealthCrystal.CreateCrystal(Vector2.zero, GameParameters.HealthCrystalValue, GameParameters.HealthCrystalStartIndex);
+        ((HealthCrystal)GameController.instance.AllSpaceGameObjects[GameParameters.HealthCrystalStartIndex]).DestroyCrystal();
         Program.Key("LeftAlt+Alpha5");
         SpaceObject crystal = GameController.instance.AllSpaceGameObjects[GameParameters.HealthCrystalStartIndex];
         Assert.True(crystal != null && crystal.gameObject.activeSelf);
+        Assert.Equal(10f, crystal.GetHealth());
         Assert.True(Vector2.Distance(ship.GetPosition() + new Vector2(10f, 10f), crystal.GetPosition()) < 1f);
     }
 

@@ -287,7 +287,7 @@ public class AccountPage : MonoBehaviour
                 }
                 else
                 {
-                    PasswordsValidated = true;
+                    PasswordsValidated = passSignupString == passConfirmString;
                 }
             }
             

@@ -290,11 +290,11 @@ public class ControlCenter : MonoBehaviour
             var instanceApi = new PlayFabMultiplayerInstanceAPI(apiSettings, authContext);
             instanceApi.ListMultiplayerServers(summaryRequest, result =>
             {
+                SummariesReceived++;
                 if (!SummaryError)    // if an error occurred, ignore the result
                 {
                     MultiplayerServerSummaries = result.MultiplayerServerSummaries;
                     SummaryEntriesExpected[region] = MultiplayerServerSummaries.Count;
-                    SummariesReceived++;
                     SummaryEntriesReceived.Add(region, 0);  // set up zero loaded for this region
 
                     Debug.Log($"{Time.fixedTime} MultiplayerServerSummaries size {MultiplayerServerSummaries.Count}");
@@ -774,7 +774,7 @@ public class ControlCenter : MonoBehaviour
             },
             resultCallback =>
             {
-                originalValue = resultCallback.Statistics[0].Value;
+                originalValue = resultCallback.Statistics.Count > 0 ? resultCallback.Statistics[0].Value : 0;
                 if (originalValue == null)
                 {
                     Debug.LogError("Warning: Incremementing statistic failed.");

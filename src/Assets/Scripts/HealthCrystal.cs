@@ -93,6 +93,7 @@ public class HealthCrystal : SpaceObject
          crystal.gameObject.SetActive(true);
 
          crystal.SetPosition(position);
+         crystal.SetHealth(health);
 
          crystal.ObjectUsedUp = false;
 

@@ -29,7 +29,7 @@ public class InputValidator : MonoBehaviour
     public string ValidateCharacters(string input)
     {
             
-        return new Regex("[^a-zA-Z0-9-_]*$").Replace(input, string.Empty);
+        return new Regex("[^a-zA-Z0-9-_]").Replace(input, string.Empty);
         
            
     }
@@ -37,6 +37,7 @@ public class InputValidator : MonoBehaviour
      public bool ValidatePasswordInput(string input)
     {
         // Check first char requirement
+        if (input.Length == 0) return false;
         string firstChar = input[0].ToString();
         Match passwordMatch = Regex.Match(input, "^[a-zA-Z0-9-_!.()]*$");
         Match validationMatch = Regex.Match (firstChar, "^[a-zA-Z0-9]*$");
@@ -49,7 +50,7 @@ public class InputValidator : MonoBehaviour
     }
     public string ValidatePasswordCharacters(string input)
     {
-        Regex validatePasswordRegex = new Regex("[^a-zA-Z0-9-_!.()]*$");
+        Regex validatePasswordRegex = new Regex("[^a-zA-Z0-9-_!.()]");
         Regex validationRegex = new Regex("[^a-zA-Z0-9]*$");
 
         // First, remove characters that aren't in password set

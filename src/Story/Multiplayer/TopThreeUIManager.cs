@@ -52,7 +52,7 @@ public class TopThreeUIManager : MonoBehaviour {
                                      orderby u.Value descending
                                      select u;
 
-        for (int i = 0; i < topAmount; i++)
+        for (int i = 0; i < topAmount && i < playerKillsDictionary.Count; i++)
         {
             KeyValuePair<string, int> aLeader = descendingOrderByValue.ElementAt(i);
             namesTxt[i].text = aLeader.Key;
@@ -64,7 +64,7 @@ public class TopThreeUIManager : MonoBehaviour {
 
         //Send back the lowest point value on the leadboard
         //that way, if the player has more kills, the leaderboard qill be updated
-        return descendingOrderByValue.ElementAt(topAmount - 1).Value;
+        return descendingOrderByValue.ElementAtOrDefault(topAmount - 1).Value;
     }
 
     private void ToggleObjects(bool active)
