@@ -33,7 +33,7 @@ public class StoreItemData : MonoBehaviour
             return;
         }
 
-        Currency = "KL";
+        Currency = StoreHandler.CurrencyToUse;
     }
 
     private void Start()

@@ -1350,13 +1350,13 @@ public class GameController : MonoBehaviour
             {
                 if (occ.ActiveShips[j] == 0 && AllSpaceGameObjects[j] != null) {
                     Debug.LogWarning($"{Time.time} Destroying a ship we missed its destroy command {j}");
-                    var cmd = new ObjectControlCommand(j, ObjectControlCommand.eCommand.Destroy, -3);
+                    var cmd = new ObjectControlCommand(j, ObjectControlCommand.eCommand.Destroy, SpaceObject.KillerCollision);
                     AllSpaceGameObjects[j].ProcessControlCommand(cmd);
                 }
             }
             if (occ.AllBuffStatus != null)
             {
-                for (int i = 0; i < 9; i++)
+                for (int i = 0; i < GameParameters.MaxBuffs; i++)
                 {
                     var buffType = (Buff.BuffType)i;
                     if (occ.AllBuffStatus[i].carrierSpaceObjectId != Buff.Buffs[i]?.carrierSpaceObjectId)
@@ -1510,7 +1510,7 @@ public class GameController : MonoBehaviour
                 case ObjectControlCommand.eCommand.ReportDamage:
                     if (ss != null)
                     {
-                        ss.TakeDamage(occ.Damage, -3, false, false);
+                        ss.TakeDamage(occ.Damage, SpaceObject.KillerCollision, false, false);
                     }
                     break;
                 case ObjectControlCommand.eCommand.PerformMovement:

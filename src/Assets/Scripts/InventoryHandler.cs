@@ -52,7 +52,7 @@ public class InventoryHandler : MonoBehaviour
             PlayFabClientAPI.GetUserInventory(new GetUserInventoryRequest(), result =>
         {
             AllInventoryItems = result.Inventory;                                       
-            PersistentData.Klinks = result.VirtualCurrency["KL"];                       // request current Klink value, not really stored in inventory per-se
+            PersistentData.Klinks = result.VirtualCurrency[StoreHandler.CurrencyToUse];                       // request current Klink value, not really stored in inventory per-se
             Debug.Log(string.Format("{0} GetInventory() Klink balance: {1}", Time.fixedTime, PersistentData.Klinks));
             PopulateInventory();
         }, error => 

@@ -817,7 +817,7 @@ public class Ship : SpaceObject
 
     private void OnCollisionEnter2D(Collision2D collision)
     {
-        var spaceCollidedWith = collision.gameObject?.GetComponent<SpaceObject>()?.SpaceObjectId ?? -3;
+        var spaceCollidedWith = collision.gameObject?.GetComponent<SpaceObject>()?.SpaceObjectId ?? KillerCollision;
         // 1st check ignore collision objects that are bullets
         // 2nd check if we're in a multiplayer game, if not, collisions don't count for anything
         // 3rd ensure we are the client colliding with this object
@@ -1084,7 +1084,7 @@ public class Ship : SpaceObject
         {
             if (myDisplayInfo.UsingDualColor)
             {
-                shipTexture = AssetLabeler.instance.ShipTextureLabelsDict["White"];
+                shipTexture = AssetLabeler.instance.ShipTextureLabelsDict[GameParameters.ShipWhiteTextureKey];
             }
             var newMat = myRenderer.material;
             newMat = new Material(newMat);

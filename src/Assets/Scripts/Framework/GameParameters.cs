@@ -268,7 +268,7 @@ namespace Assets.Scripts
         //sync bubble vars
         [DataMemberAttribute] public static bool SyncBubbleActive = true;
         [DataMemberAttribute] public static float SyncBubbleRadius = 400.0f;
-        public static float SyncBubbleRateComputation = 0.33333334f; // how often the bubbles are calculated, the items within them are permanent for one second, then check, this setting defines the timer for that check in seconds
+        public static float SyncBubbleRateComputation = (float)FPS3; // how often the bubbles are calculated, the items within them are permanent for one second, then check, this setting defines the timer for that check in seconds
         public static float SyncBubbleTimeForCatchup = 3.0f; // amount of time the second layer of a sync bubble will be gathering objects so the outside layer has time to prepare them as they enter
 
 

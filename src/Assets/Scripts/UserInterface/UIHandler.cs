@@ -251,7 +251,7 @@ public class UIHandler : MonoBehaviour
             Dropdown ipFieldDropdown = ServerIPDropdownGameObject.GetComponent<Dropdown>();
             string recent = PlayerPrefs.GetString("RecentIP", "empty");
             List<string> pastIpsList = PlayerPrefs.GetString("PastIPs", "false").Split(',').ToList();
-            if (!pastIpsList.Contains("203.0.113.10")||!pastIpsList.Contains(recent))
+            if (!pastIpsList.Contains(GameController.DefaultIP)||!pastIpsList.Contains(recent))
             {
                 ClearIPs();
                 SelectIP(0);
@@ -292,7 +292,7 @@ public class UIHandler : MonoBehaviour
             else
             {
                 ShipDisplayImage.sprite = AssetLabeler.instance.ShipSpriteLabelsDict[PersistentData.PlayerShipKey + PersistentData.PlayerDualColorSkinKey];
-                skinKey = "White";
+                skinKey = GameParameters.ShipWhiteTextureKey;
             }
 
             Material ShipMaterial = ShipDisplayImage.material;
@@ -562,7 +562,7 @@ public class UIHandler : MonoBehaviour
     public void ClearIPs()
     {
         PlayerPrefs.SetString("PastIPs", "203.0.113.10,localhost,dev-host.example");
-        PlayerPrefs.SetString("RecentIP", "203.0.113.10");
+        PlayerPrefs.SetString("RecentIP", GameController.DefaultIP);
         ServerIPDropdownGameObject.GetComponent<Dropdown>().value = -1;
         UpdateDropdown();
     }
@@ -571,7 +571,7 @@ public class UIHandler : MonoBehaviour
     private void DefaultIPs()
     {
         string pastIPs = PlayerPrefs.GetString("PastIPs", "false");
-        if (pastIPs == "false" || !pastIPs.Contains("203.0.113.10"))
+        if (pastIPs == "false" || !pastIPs.Contains(GameController.DefaultIP))
         {
             ClearIPs();
         }
@@ -599,8 +599,8 @@ public class UIHandler : MonoBehaviour
             Debug.LogWarning($"{Time.fixedTime} Using Default IP/Port");
 
             // These change the actual menu inputs
-            SubmitServerIP("203.0.113.10"); 
-            SubmitServerPort("8888"); 
+            SubmitServerIP(GameController.DefaultIP); 
+            SubmitServerPort(GameController.DefaultPort); 
         }
 
         Debug.Log($"{Time.fixedTime} Loading Main Game Scene");
@@ -773,7 +773,7 @@ public class UIHandler : MonoBehaviour
         {
             Material ShipMaterial = SelectedShipDisplay.GetComponent<Image>().material;
             ShipMaterial = new Material(ShipMaterial);
-            ShipMaterial.SetTexture("Skin", AssetLabeler.instance.ShipTextureLabelsDict["White"]);
+            ShipMaterial.SetTexture("Skin", AssetLabeler.instance.ShipTextureLabelsDict[GameParameters.ShipWhiteTextureKey]);
             SelectedShipDisplay.GetComponent<Image>().material = ShipMaterial;
         }
         PersistentData.UsingDualColor = true;
