@@ -26,8 +26,7 @@ public class DisableDeveloperInfo : MonoBehaviour
             PersistentData.IngameDebugConsole = DebugConsole;
         }
 
-        GameObject IngameDebugConsole = PersistentData.IngameDebugConsole;
-        StuffToDisable[StuffToDisable.Length - 1] = IngameDebugConsole;
+        StuffToDisable[StuffToDisable.Length - 1] = PersistentData.IngameDebugConsole;
 
         ToggleStuffToDisable(PersistentData.DebugInfoDisplayed);
     }

@@ -59,11 +59,9 @@ public class Freighter : SpaceObject
 
     public static void CreateFreighter(int SpaceObjectId, Vector2 position, Vector2 velocity)
     {
-        Vector2 v_position = position;
         ObjectControlCommand.AllShipsPositionsClass ShipInfo;
-        Vector2 v_velocity = velocity;
         float spin = UnityEngine.Random.value * 360;
-        ShipInfo = new ObjectControlCommand.AllShipsPositionsClass(v_position, GameParameters.FreighterHealth, 0, 0, spin, v_velocity, false);
+        ShipInfo = new ObjectControlCommand.AllShipsPositionsClass(position, GameParameters.FreighterHealth, 0, 0, spin, velocity, false);
 
         CreateFreighter(SpaceObjectId, ShipInfo);
     }
@@ -85,7 +83,7 @@ public class Freighter : SpaceObject
 
     public override void SpawnDeathSound()
     {
-        OneShotSound TempSound = Instantiate(GameController.instance.OneShotSoundPrefab, transform.position, Quaternion.identity, null) as OneShotSound;
+        OneShotSound TempSound = Instantiate(GameController.instance.OneShotSoundPrefab, transform.position, Quaternion.identity, null);
         AudioClip ToPlay = SoundsLibrary.Instance.FreighterDeathSound;
         TempSound.PlaySound(ToPlay);
     }

@@ -43,8 +43,7 @@ public class TooltipDisplay : MonoBehaviour, IPointerEnterHandler, IPointerExitH
     {
         //default is to be directly over the object
         //  btw directly over tooltip is the text specified b/c of the object order in heirarchy
-        Vector3 tooltipOffset = SourceObject.transform.position + TrackObjectOffset;
-        Tooltip.transform.position = tooltipOffset;
+        Tooltip.transform.position = SourceObject.transform.position + TrackObjectOffset;
     }
 
 }

@@ -12,8 +12,7 @@ namespace Assets.Scripts
 
         public string Serialize()
         {
-            string jsonString = JsonConvert.SerializeObject(this);
-            return jsonString;
+            return JsonConvert.SerializeObject(this);
         }
 
         public static void Deserialize(string jsonString)

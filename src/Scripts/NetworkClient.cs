@@ -124,7 +124,7 @@ namespace Assets.Scripts
                 if (recConnectionId != connectionId || recHostId != hostId)
                     return;
                 #region Network Events
-                if ((NetworkError)error != 0)
+                if (error != 0)
                 {
                     Debug.LogError(Time.fixedTime + " WebSocket Network error " + (NetworkError)error);
                     PersistentData.ErrorMessageForMenu = "Network Error: WebSocket " + (NetworkError)error;
@@ -241,7 +241,7 @@ namespace Assets.Scripts
 
                 byte error;
                 NetworkTransport.Send(hostId, connectionId, chanId, compressedMsg, compressedMsg.Length, out error);
-                if ((NetworkError)error != 0)
+                if (error != 0)
                     Debug.LogWarning(Time.fixedTime + " Send error hostId " + hostId +
                         " connectionId " + connectionId + " channelId " + chanId + " NetworkError " + (NetworkError)error);
             }
@@ -493,15 +493,13 @@ namespace Assets.Scripts
 
             foreach (string subMsg in subMsgs)
             {
-                string msg = subMsg as string;
-
-                if (String.IsNullOrEmpty(msg))
+                if (String.IsNullOrEmpty(subMsg))
                 {
                     Debug.LogError(String.Format("{0} Bad HandleSimpleFireEventMsg {1}", Time.fixedTime, msgBody));
                     continue;
                 }
 
-                if (int.TryParse(msg, out int id))
+                if (int.TryParse(subMsg, out int id))
                 {
                     // Sanity check the Player Id to be within acceptable range;
                     if (id > 0 || id < GameParameters.MaxShips)

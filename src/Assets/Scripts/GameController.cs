@@ -1615,11 +1615,11 @@ public class GameController : MonoBehaviour
             for (int count = 0; count < GameParameters.MaxFreighters; count++)
             {
                 LastfreighterWarpedTo = (LastfreighterWarpedTo + 1) % GameParameters.MaxFreighters;
-                var sp = ((SpaceObject)AllSpaceGameObjects[GameParameters.FreighterStartIndex + LastfreighterWarpedTo]);
+                var sp = AllSpaceGameObjects[GameParameters.FreighterStartIndex + LastfreighterWarpedTo];
                 if (sp != null)
                 {
                     Debug.Log($"{Time.fixedTime} Warping to freighter {sp.SpaceObjectId} freighter number {LastfreighterWarpedTo}");
-                    ((SpaceObject)AllSpaceGameObjects[PlayerShipID]).SetPosition(sp.GetPosition() - new Vector2(10, 10));
+                    AllSpaceGameObjects[PlayerShipID].SetPosition(sp.GetPosition() - new Vector2(10, 10));
                     break;
                 }
             }

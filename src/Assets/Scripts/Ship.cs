@@ -134,8 +134,7 @@ public class Ship : SpaceObject
             float baseValue = GameParameters.SecondsBetweenValidFire;
             if (Buff.IsBuffCarriedBySO(SpaceObjectId, Buff.BuffType.BuffFireRate)) 
             { 
-                float result = baseValue * ((100f-GameParameters.BuffFireRatePercentIncrease) / 100f);
-                return result; 
+                return baseValue * ((100f-GameParameters.BuffFireRatePercentIncrease) / 100f);
             }
             else
             {
@@ -162,8 +161,7 @@ public class Ship : SpaceObject
             float baseValue = GameParameters.MaxShield; 
             if (Buff.IsBuffCarriedBySO(SpaceObjectId, Buff.BuffType.BuffShieldIncrease)) 
             { 
-                float result = baseValue + GameParameters.BuffShieldIncrease;
-                return result; 
+                return baseValue + GameParameters.BuffShieldIncrease;
             }
             else
             {
@@ -828,8 +826,7 @@ public class Ship : SpaceObject
             {  
                 LastSpaceObjectIdWeHit = spaceCollidedWith;
                 LastTimeCollided = Time.fixedTime;
-                Vector2 Velocity = collision.relativeVelocity;
-                float relativeVelocity = Mathf.Abs(Velocity.magnitude); // get magnitude of collision
+                float relativeVelocity = Mathf.Abs(collision.relativeVelocity.magnitude); // get magnitude of collision
                 int totalDamage = (int)(relativeVelocity * GameParameters.VelocityConstantModifierForCollisions + 0.5);
                 totalDamage = Mathf.Max(1, totalDamage); // prevent "god mode" ship stacking against a player
                 

@@ -203,7 +203,6 @@ public class SpaceObject : MonoBehaviour
     {
         if (this.myRB != null)
         {
-            var velo = this.myRB.velocity;
             return this.myRB.velocity;
         }
         else
@@ -390,12 +389,7 @@ public class SpaceObject : MonoBehaviour
                     }
                 }
 
-                Vector2 playerDeadPos = this.GetPosition();
-
-
                 DestroySpaceObject(this.SpaceObjectId);
-
-                Buff.BuffType bt = Buff.WhatBuffCarriedBySO(this.SpaceObjectId);
 
                 if (occ.KillersId >= 0 && occ.KillersId < GameController.instance.PlayerStats.PlayerKillsById.Length)
                     GameController.instance.UpdateTopLeaders(occ.KillersId);
@@ -403,9 +397,6 @@ public class SpaceObject : MonoBehaviour
             }
             else if (myType == SpaceObjectType.Asteroid)
             {
-                Vector2 asteroidDeadPos = this.GetPosition();
-
-
                 Asteroid asteroid = (this as Asteroid);
 
                 bool IncreaseTotalDestroyed = false;
@@ -425,8 +416,6 @@ public class SpaceObject : MonoBehaviour
                     if(GameController.instance.AllSpaceGameObjects[this.SpaceObjectId] != null)
                         GameController.instance.AllSpaceGameObjects[this.SpaceObjectId].SpawnDeathSound();
                 }
-                Vector2 destroyedpos = this.GetPosition();
-
                 DestroySpaceObject(this.SpaceObjectId);
             }
             else

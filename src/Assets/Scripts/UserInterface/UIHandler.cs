@@ -546,8 +546,7 @@ public class UIHandler : MonoBehaviour
                 ipsList.Add(ip);
             }
         }
-        string ipsString = "";
-        ipsString = string.Join(",", ipsList);
+        string ipsString = string.Join(",", ipsList);
 
         PlayerPrefs.SetString("PastIPs", ipsString);
 
@@ -611,7 +610,7 @@ public class UIHandler : MonoBehaviour
     {
         Debug.Log($"{Time.fixedTime} JoinGameFromGame()");
 
-        GameObject sceneRejoiner = Instantiate(SceneRejoiner, transform.position, Quaternion.identity);
+        Instantiate(SceneRejoiner, transform.position, Quaternion.identity);
     }
     public void RestartGame()
     {
