@@ -59,26 +59,26 @@ public class Freighter : SpaceObject
 
     public static void CreateFreighter(int SpaceObjectId, Vector2 position, Vector2 velocity)
     {
-        ObjectControlCommand.AllShipsPositionsClass ShipInfo;
+        ObjectControlCommand.AllShipsPositionsClass FreighterInfo;
         float spin = UnityEngine.Random.value * 360;
-        ShipInfo = new ObjectControlCommand.AllShipsPositionsClass(position, GameParameters.FreighterHealth, 0, 0, spin, velocity, false);
+        FreighterInfo = new ObjectControlCommand.AllShipsPositionsClass(position, GameParameters.FreighterHealth, 0, 0, spin, velocity, false);
 
-        CreateFreighter(SpaceObjectId, ShipInfo);
+        CreateFreighter(SpaceObjectId, FreighterInfo);
     }
     public static void CreateFreighter(int SpaceObjectId, ObjectControlCommand.AllShipsPositionsClass freighterInfo)
     {
         Debug.Log(Time.fixedTime + " Place freighter " + SpaceObjectId);
-        GameObject new_freigherGO = Instantiate(GameController.instance.FreighterPrefab);
-        Freighter NewFightertClass = (Freighter)new_freigherGO.GetComponent<SpaceObject>();
-        NewFightertClass.SpaceObjectId = SpaceObjectId;
-        NewFightertClass.SetHealth(freighterInfo.Health);
-        NewFightertClass.myType = SpaceObjectType.Freighter;
-        NewFightertClass.SetSpin(freighterInfo.Angle);
+        GameObject newFreighterGO = Instantiate(GameController.instance.FreighterPrefab);
+        Freighter NewFreighter = (Freighter)newFreighterGO.GetComponent<SpaceObject>();
+        NewFreighter.SpaceObjectId = SpaceObjectId;
+        NewFreighter.SetHealth(freighterInfo.Health);
+        NewFreighter.myType = SpaceObjectType.Freighter;
+        NewFreighter.SetSpin(freighterInfo.Angle);
 
-        NewFightertClass.SetVelocity(freighterInfo.Velocity);
-        NewFightertClass.SetPosition(freighterInfo.Position);
+        NewFreighter.SetVelocity(freighterInfo.Velocity);
+        NewFreighter.SetPosition(freighterInfo.Position);
 
-        GameController.instance.AllSpaceGameObjects[SpaceObjectId] = NewFightertClass;
+        GameController.instance.AllSpaceGameObjects[SpaceObjectId] = NewFreighter;
     }
 
     public override void SpawnDeathSound()

@@ -128,13 +128,13 @@ public class PlaceZones : MonoBehaviour
 
 		allZonesClosureInfo = new List<ZoneClosureInfo>();
 
-		float _safeSideLength = GameParameters.MapSizeX;
-		float _mapSide = GameParameters.MapSizeY;
-		float _safediagonal = Mathf.Sqrt(_safeSideLength * _safeSideLength + _mapSide * _mapSide);
+		float _mapSizeX = GameParameters.MapSizeX;
+		float _mapSizeY = GameParameters.MapSizeY;
+		float _mapDiagonal = Mathf.Sqrt(_mapSizeX * _mapSizeX + _mapSizeY * _mapSizeY);
 
 		// initialize playfield to be whole map
 		redZone.transform.position = Vector2.zero;
-		redZone.transform.localScale = new  Vector3(_safediagonal, _safediagonal, 0);
+		redZone.transform.localScale = new  Vector3(_mapDiagonal, _mapDiagonal, 0);
 		redZone.transform.parent = null;
 
 		ZoneClosureInfo lastZoneClosureInfo = null;
@@ -171,9 +171,9 @@ public class PlaceZones : MonoBehaviour
 		float newSide = Mathf.Max(GameParameters.MapSizeX * percentZone / 100, GameParameters.MapSizeY * percentZone / 100);
 		Vector3 newScale = new Vector3(newSide, newSide, 0);
 		
-		double prevHalfWidth = newScale.x / 2;
-		double prevHalfHeight = size.x / 2;
-		double innerWidth = prevHalfHeight - prevHalfWidth;
+		double newHalfWidth = newScale.x / 2;
+		double prevHalfWidth = size.x / 2;
+		double innerWidth = prevHalfWidth - newHalfWidth;
 		float half = Mathf.Max(0, (float)innerWidth - border * 1);
 
 		double offsetX = UnityEngine.Random.Range(-half, half);

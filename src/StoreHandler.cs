@@ -165,7 +165,7 @@ public class StoreHandler : MonoBehaviour
         }
     }
 
-	private IEnumerator DownloadImage(string MediaUrl, string Index)
+	private IEnumerator DownloadImage(string MediaUrl, string itemId)
     {
         var request = UnityWebRequestTexture.GetTexture(MediaUrl);
 
@@ -174,7 +174,7 @@ public class StoreHandler : MonoBehaviour
         if (request.isNetworkError || request.isHttpError)
         {
             Debug.LogWarning(string.Format("{0} DownloadImage Index: {1} url: {2}\nerror: {3} Extended error: {4}\nrequest.isNetworkError: {5}  request.isHttpError: {6}",
-                Time.fixedTime, Index, MediaUrl, request.error, request.downloadHandler.text, request.isNetworkError, request.isHttpError));
+                Time.fixedTime, itemId, MediaUrl, request.error, request.downloadHandler.text, request.isNetworkError, request.isHttpError));
         }
         else
         {
@@ -184,7 +184,7 @@ public class StoreHandler : MonoBehaviour
             Sprite thisSprite = Sprite.Create(downloadedTexture, new Rect(0, 0, downloadedTexture.width, downloadedTexture.height), new Vector2(0.5f, 0.5f), 100);
 
             //add image to the CatalogImages Dictionary using the item ID as the key
-            CatalogImages.Add(Index, thisSprite);
+            CatalogImages.Add(itemId, thisSprite);
         }
     }
 

@@ -62,9 +62,9 @@ namespace Assets.Scripts
                 int serverport = GameController.ServerPort;
                 ReliableChannelId = config.AddChannel(QosType.Reliable);
                 ReliableChannelIdRequestStopGame = config.AddChannel(QosType.Reliable);
-                int num = 10;
+                int maxDefaultConnections = 10;
 
-                HostTopology topology = new HostTopology(config, num);
+                HostTopology topology = new HostTopology(config, maxDefaultConnections);
                 Debug.Log(Time.fixedTime + " Desktop Client Network starting up");
 
                 hostId = NetworkTransport.AddWebsocketHost(topology, GameController.ServerPort);
@@ -376,8 +376,8 @@ namespace Assets.Scripts
             try
             {
                 string colonOp = ":";
-                string msgBodyIndented = msgStr.Substring(msgStr.IndexOf(colonOp) + colonOp.Length);
-                if (String.IsNullOrEmpty(msgBodyIndented))
+                string msgBody = msgStr.Substring(msgStr.IndexOf(colonOp) + colonOp.Length);
+                if (String.IsNullOrEmpty(msgBody))
                 {
                     Debug.LogWarning(String.Format("{0} Handle message, body bad is empty. {1}", Time.fixedTime, msgStr));
                 }
@@ -390,16 +390,16 @@ namespace Assets.Scripts
                 switch (msgStr[0])
                 {
                     case 'A':
-                        HandleAsteroidDeadMsg(msgBodyIndented);
+                        HandleAsteroidDeadMsg(msgBody);
                         break;
                     case 'B':
-                        HandleBeginGame(msgBodyIndented);
+                        HandleBeginGame(msgBody);
                         break;
                     case 'S':
-                        HandleState(msgBodyIndented);    // server is sending our state so we can the same thing the server is doing
+                        HandleState(msgBody);    // server is sending our state so we can the same thing the server is doing
                         break;
                     case 'L':
-                        HandleLog(msgBodyIndented);      // server is sending us a log message - we should ALWAYS display
+                        HandleLog(msgBody);      // server is sending us a log message - we should ALWAYS display
                         break;
                     case 'R':
                         HandleReject();              // server says we cant connect...
@@ -410,25 +410,25 @@ namespace Assets.Scripts
                         HandleDisconnect();
                         break;
                     case 'P':
-                        HandlePing(msgBodyIndented);
+                        HandlePing(msgBody);
                         break;
                     case 'E':
-                        HandleEndGame(msgBodyIndented);
+                        HandleEndGame(msgBody);
                         break;
                     case 'F':
-                        HandleSimpleFireEventMsg(msgBodyIndented);
+                        HandleSimpleFireEventMsg(msgBody);
                         break;
                     case 'T':
                         Debug.Log(Time.fixedTime + " timeset message " + msgStr);
                         HandleStartTimeSet(msgStr);
                         break;
                     case 'N':
-                        Debug.Log(Time.fixedTime + " Nameset message: " + msgBodyIndented);
-                        HandleNameSet(msgBodyIndented);
+                        Debug.Log(Time.fixedTime + " Nameset message: " + msgBody);
+                        HandleNameSet(msgBody);
                         break;
                     case 'W':
                         Debug.Log($"{Time.fixedTime} WebRtc msg: {msgStr}.");
-                        WebRTC.ConnectToServer(msgBodyIndented.Trim());
+                        WebRTC.ConnectToServer(msgBody.Trim());
                         break;
                     default:
                         Debug.LogError(Time.fixedTime + " **** Unknown Message!!! " + msgStr);
@@ -532,11 +532,11 @@ namespace Assets.Scripts
                 string[] NameMsgs = msgBody.Trim().Split(';');
                 foreach (var str in NameMsgs)
                 {
-                    string[] charDelim = str.Split('=');
-                    if ((charDelim is null) || charDelim.Length != 2)
+                    string[] keyValue = str.Split('=');
+                    if ((keyValue is null) || keyValue.Length != 2)
                         continue;
-                    string key = charDelim[0];
-                    Dictionary<string, string> parameters = GameController.ParsePlayerName(charDelim[1]);
+                    string key = keyValue[0];
+                    Dictionary<string, string> parameters = GameController.ParsePlayerName(keyValue[1]);
                     ShipDisplayInfo playerinfo = new ShipDisplayInfo(parameters["shipType"],
                                                                         parameters["shipColor"],
                                                                         parameters["shipDualColorKey"],

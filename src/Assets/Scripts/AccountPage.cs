@@ -234,10 +234,10 @@ public class AccountPage : MonoBehaviour
     {
         string emailSignUpString = SignupEmailField.text;
         SignupErrorMessageField.text = string.Empty;
-        int atterpos = emailSignUpString.IndexOf("@");
+        int atpos = emailSignUpString.IndexOf("@");
         int dotpos = emailSignUpString.LastIndexOf(".");
 
-        if (emailSignUpString.Length < 5 || atterpos < 1 || dotpos <= atterpos + 1)
+        if (emailSignUpString.Length < 5 || atpos < 1 || dotpos <= atpos + 1)
         {
             SignupErrorMessageField.text = SignupErrorHeader + "Invalid Email";
             SignupEmailField.GetComponentInChildren<TextMeshProUGUI>().color = InvalidInputColor;

@@ -515,7 +515,7 @@ public class ControlCenter : MonoBehaviour
         request.Key = LockKeyName;        // game defined like "LockKeyCtrl"
         request.Value = value;          // we store our pid in title data
 
-        PlayFabServerAPI.SetTitleInternalData(request, result1 =>          // title data not available on client so need server api calls glory!
+        PlayFabServerAPI.SetTitleInternalData(request, result =>          // title data not available on client so need server api calls glory!
         {
             Debug.Log("SetLockKey successful");
             ResultCallBack.Invoke(string.Empty);
@@ -874,17 +874,17 @@ public class ControlCenter : MonoBehaviour
         Debug.Log($"{Time.fixedTime} ControlCenter OnGetPlayerDataSucess");
         try
         {
-            Dictionary<string, UserDataRecord> titleData = result.Data;
+            Dictionary<string, UserDataRecord> userData = result.Data;
             
-            if (titleData == null || !titleData.TryGetValue("PlayerData", out UserDataRecord record))
+            if (userData == null || !userData.TryGetValue("PlayerData", out UserDataRecord record))
             {
                 Debug.LogError( $"{Time.fixedTime} Unable to get PlayerData. Logging player out " );
                 Logout();
                 return;
             }
-            string serializedParameters = record.Value;
-            Debug.Log($"{Time.fixedTime} Data: {serializedParameters}");
-            Assets.Scripts.PlayerData.Deserialize(serializedParameters);
+            string serializedPlayerData = record.Value;
+            Debug.Log($"{Time.fixedTime} Data: {serializedPlayerData}");
+            Assets.Scripts.PlayerData.Deserialize(serializedPlayerData);
         }
         catch (Exception e)
         {

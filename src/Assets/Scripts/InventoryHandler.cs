@@ -76,7 +76,7 @@ public class InventoryHandler : MonoBehaviour
             {
                 UnityEngine.Object.Destroy(invItem);
             }
-            SpawnedInventoryItems.RemoveAll(GameObject => GameObject == null);
+            SpawnedInventoryItems.RemoveAll(item => item == null);
         }
 
         SpawnedInventoryItems = new List<GameObject>();

@@ -94,8 +94,8 @@ namespace Assets.Scripts
 
 					if (serverAvailable != null)
 					{
-						string serverPort = string.Format("{0}:{1}", serverAvailable.IP, serverAvailable.Port);
-						Debug.LogWarning(string.Format("{0} Using server {1}", Time.fixedTime, serverPort));
+						string ipPort = string.Format("{0}:{1}", serverAvailable.IP, serverAvailable.Port);
+						Debug.LogWarning(string.Format("{0} Using server {1}", Time.fixedTime, ipPort));
 
 						UIHandler.instance.SubmitServerIP(serverAvailable.IP);
 						UIHandler.instance.SubmitServerPort(serverAvailable.Port.ToString());

@@ -833,8 +833,8 @@ public class Ship : SpaceObject
                 TakeDamage(totalDamage, spaceCollidedWith, false, true);
                 Debug.Log(string.Format("{0} Id {1} hit by {2} at relative velocity {3} for damage {4}", Time.fixedTime, SpaceObjectId, spaceCollidedWith, relativeVelocity, totalDamage));
                 // Transmit to the sever that we took damage from a collision
-                ObjectControlCommand testOcc = new ObjectControlCommand(SpaceObjectId, totalDamage);
-                GameController.instance.TransmitOcc2Server(testOcc);
+                ObjectControlCommand collisionDamageOcc = new ObjectControlCommand(SpaceObjectId, totalDamage);
+                GameController.instance.TransmitOcc2Server(collisionDamageOcc);
             }
         }
         // This code below allows a ship to "bounce" if it hits a stationary object, to Right itself if it inadvertently flits into a collision
@@ -1031,9 +1031,9 @@ public class Ship : SpaceObject
         float comparator = GameParameters.FreighterCloseDistance * GameParameters.FreighterCloseDistance; // Finding a square root is slow, just test for a square comparison, instead
         for (int i=0 ; i < GameParameters.MaxFreighters ; i++){
             int SpaceObjectIndex = i+GameParameters.FreighterStartIndex;
-            SpaceObject TempData = GameController.instance.AllSpaceGameObjects[SpaceObjectIndex];
-            if ( TempData != null ){
-                if ((TempData.gameObject.transform.position - transform.position).sqrMagnitude < comparator) { 
+            SpaceObject freighter = GameController.instance.AllSpaceGameObjects[SpaceObjectIndex];
+            if ( freighter != null ){
+                if ((freighter.gameObject.transform.position - transform.position).sqrMagnitude < comparator) { 
                     return true; 
                 }
             }
@@ -1092,9 +1092,9 @@ public class Ship : SpaceObject
         {
             foreach(var tr in IonTrailRenders) 
             {
-                var newTexture = new Material(tr.material);
-                newTexture.SetTexture("_BaseMap", shipTexture);
-                tr.material = newTexture;
+                var newMat = new Material(tr.material);
+                newMat.SetTexture("_BaseMap", shipTexture);
+                tr.material = newMat;
             }
         }
 
@@ -1103,10 +1103,10 @@ public class Ship : SpaceObject
         {
             foreach(var tr in IonTrailRenders) 
             {
-                var newTexture = tr.material;
-                newTexture = new Material(newTexture);
-                newTexture.SetTexture("_BaseMap", ionTexture);
-                tr.material = newTexture;
+                var newMat = tr.material;
+                newMat = new Material(newMat);
+                newMat.SetTexture("_BaseMap", ionTexture);
+                tr.material = newMat;
 
                 TextureWrapMode mode = ionTexture.wrapMode;
                 if (mode == TextureWrapMode.Repeat)

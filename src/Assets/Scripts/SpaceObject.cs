@@ -497,15 +497,15 @@ public class SpaceObject : MonoBehaviour
 
                 if (health < OldHealth || shield < OldShield)
                 {
-                    SpaceObject tthis = GameController.instance.AllSpaceGameObjects[this.SpaceObjectId];
+                    SpaceObject registeredObject = GameController.instance.AllSpaceGameObjects[this.SpaceObjectId];
 
-                    if(tthis == null)
+                    if(registeredObject == null)
                     {
                         Debug.LogError($"{Time.fixedTime} Unable to find this spaceobject {this.SpaceObjectId}");
                     }
                     else
                     {
-                        tthis.blinkTime = 0.1f;
+                        registeredObject.blinkTime = 0.1f;
                     }
                 }
 
@@ -706,7 +706,7 @@ public class SpaceObject : MonoBehaviour
 
     public bool IsOutsideOfSafeZone()
     {
-        bool IsInSafeZone = false;
+        bool IsOutsideSafeZone = false;
 
         // siply check if we are not intersecting with any of the colliders
         if (StaticSafeZoneColliders == null || Time.fixedTime >= (TimeLastColliderCalculated + GameParameters.TimeBetweenZoneChecks))
@@ -733,11 +733,11 @@ public class SpaceObject : MonoBehaviour
 
         if (StaticSafeZoneColliders != null && !StaticSafeZoneColliders.Contains(this.GetComponent<Collider2D>()))
         {
-            IsInSafeZone = true;
+            IsOutsideSafeZone = true;
         }
 
 
-        return IsInSafeZone;
+        return IsOutsideSafeZone;
     }
 
     public bool OutOfMap()
