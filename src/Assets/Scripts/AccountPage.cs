@@ -268,12 +268,12 @@ public class AccountPage : MonoBehaviour
         {
             if (passSignupString.Length < 6 || passSignupString.Length > 100)
             {
+                PasswordsValidated = false;
                 if (passSignupString != "" && passConfirmString != "")
                 {
                     SignupErrorMessageField.text = SignupErrorHeader + "Passwords must be between 6 and 100 characters long";
                     SignupPasswordField.GetComponentInChildren<TextMeshProUGUI>().color = InvalidInputColor;
                     FieldsInvalid = true;
-                    PasswordsValidated = false;
                 }
             }
             else

@@ -394,7 +394,7 @@ public class Ship : SpaceObject
             if (shieldFillPercent != shieldBar.fillAmount)
             {
                 shieldBar.fillAmount = shieldFillPercent;
-                shieldText.text = string.Format("{0} <color=#e0f0f0f0>| {1}</color>", (int)shield, GameParameters.MaxShield);
+                shieldText.text = string.Format("{0} <color=#e0f0f0f0>| {1}</color>", (int)shield, MaxShield);
                 if (shield <= 15.0f && shieldOutline.color == shieldOutlineColor)
                 {
                     shieldOutline.color = new Color32(234, 100, 100, 255);
@@ -842,7 +842,7 @@ public class Ship : SpaceObject
         {
             if (SpaceObjectId == GameController.instance.PlayerShipID)
             {
-                float x = (float)Math.Floor((double)UnityEngine.Random.Range(-1, 1));
+                float x = (float)Math.Floor((double)UnityEngine.Random.Range(-1, 2));
                 myRB.AddTorque(35.0f * x, ForceMode2D.Impulse);
                 TimeUntilCanBounceAgain = Time.fixedTime + 1f;
             }

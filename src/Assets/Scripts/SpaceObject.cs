@@ -118,8 +118,8 @@ public class SpaceObject : MonoBehaviour
 
     protected void SpaceObjectStart()
     {
-        rotateDelta = GameParameters.ShipTopRotateSpeed;
-        topRotateSpeed = GameParameters.ShipRotateDelta;
+        rotateDelta = GameParameters.ShipRotateDelta;
+        topRotateSpeed = GameParameters.ShipTopRotateSpeed;
     }
 
     protected void SpaceObjectUpdate()
@@ -602,7 +602,7 @@ public class SpaceObject : MonoBehaviour
                         if (velo > maxSquared)
                         {
                             //just limit through velocity
-                            var division = maxSquared / velo;
+                            var division = Mathf.Sqrt(maxSquared / velo);
                             myRB.velocity *= division;
                         }
                     }
@@ -631,7 +631,7 @@ public class SpaceObject : MonoBehaviour
                         if (Mathf.Abs(velo) > maxSquared)
                         {
                             //just limit through velocity
-                            var division = maxSquared / velo;
+                            var division = Mathf.Sqrt(maxSquared / velo);
                             myRB.velocity *= division;
                         }
                     }

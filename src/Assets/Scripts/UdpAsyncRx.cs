@@ -51,7 +51,7 @@ namespace Assets.Scripts
                 catch (Exception e)
                 {
                     Debug.Log("**** UdpAsyncRx failed: " + e);
-                    throw e;
+                    break;
                 }
             }
             Debug.Log("**** UdpAsyncRx EXIT: ");

@@ -216,7 +216,7 @@ public class UIHandler : MonoBehaviour
             // initialize player name
             if (PersistentData.MyPlayerName != string.Empty)
             {
-                playerNameInputField.text = string.Empty;
+                playerNameInputField.text = PersistentData.MyPlayerName;
             }
 
             //other listener function code from inspector
@@ -542,7 +542,7 @@ public class UIHandler : MonoBehaviour
             }
             else
             {
-                ipsList.RemoveAt(0);
+                ipsList.RemoveAt(1);
                 ipsList.Add(ip);
             }
         }
@@ -670,10 +670,9 @@ public class UIHandler : MonoBehaviour
             {
                 GameController.instance.status.Connected = false;
             }
-        }
-        ReturningToMenu = false;
 
-        SceneManager.LoadScene(1);
+            SceneManager.LoadScene(1);
+        }
     }
     public void ChangeCustomText(string txt)
     {
