@@ -15,7 +15,7 @@ public class DisableDeveloperInfo : MonoBehaviour
     //If true sets debug console and info active. Mainly for server control.
     //Player control should be done within this script.
     public bool DisplayDebugInfo;
-    private bool AdminLoggedIn;
+    private static bool AdminLoggedIn;
 
     void Start()
     {
@@ -28,7 +28,7 @@ public class DisableDeveloperInfo : MonoBehaviour
 
         StuffToDisable[StuffToDisable.Length - 1] = PersistentData.IngameDebugConsole;
 
-        ToggleStuffToDisable(PersistentData.DebugInfoDisplayed);
+        ToggleStuffToDisable(DisplayDebugInfo || PersistentData.DebugInfoDisplayed);
     }
 
     void Update()

@@ -46,7 +46,7 @@ public class Freighter : SpaceObject
     void Update()
     {
         location = transform.position;
-        angle = transform.rotation.z;
+        angle = transform.eulerAngles.z;
 
         SpaceObjectUpdate();
     }

@@ -12,6 +12,7 @@ public class StoreDisplayShip : MonoBehaviour
     private Animator ThrustAnim;
     private string ShipKey;
     private string SkinKey;
+    private Material SkinMaterial; // the copy made for the last preview, destroyed when the next one replaces it
 
     void Awake()
     {
@@ -66,5 +67,7 @@ public class StoreDisplayShip : MonoBehaviour
         Material shipMaterial = new Material(ShipImage.material);
         shipMaterial.SetTexture("Skin", AssetLabeler.instance.ShipTextureLabelsDict[skinKey]);
         ShipImage.material = shipMaterial;
+        Destroy(SkinMaterial);
+        SkinMaterial = shipMaterial;
     }
 }

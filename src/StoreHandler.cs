@@ -186,6 +186,7 @@ public class StoreHandler : MonoBehaviour
             //add image to the CatalogImages Dictionary using the item ID as the key
             CatalogImages.Add(itemId, thisSprite);
         }
+        request.Dispose();
     }
 
 	public void MakePurchase(string ThisItemID, int ThisItemPrice, string ThisItemCurrency, StoreItemData itemScript)

@@ -22,7 +22,7 @@ public class TabHandler : MonoBehaviour
         }
 
         //Set Button size equal to content
-        transform.gameObject.GetComponentInChildren<RectTransform>().sizeDelta = this.GetComponent<RectTransform>().sizeDelta;
+        transform.GetChild(0).GetComponent<RectTransform>().sizeDelta = this.GetComponent<RectTransform>().sizeDelta;
     }
 
 

@@ -360,7 +360,10 @@ namespace Assets.Scripts
             }
             finally
             {
-                HandleDisconnect();
+                if (networkClient != null)
+                {
+                    HandleDisconnect();
+                }
             }
         }
 
@@ -502,7 +505,7 @@ namespace Assets.Scripts
                 if (int.TryParse(subMsg, out int id))
                 {
                     // Sanity check the Player Id to be within acceptable range;
-                    if (id > 0 || id < GameParameters.MaxShips)
+                    if (id >= 0 && id < GameParameters.MaxShips)
                     {
                         gameController.AllSpaceGameObjects[id]?.Fire();
                     }

@@ -7,7 +7,7 @@ public class TestRadarFunction : MonoBehaviour {
 	{
 		if (InputHandler.AltKeyPressed() && Input.GetKeyDown (KeyCode.Space))
 		{
-				RTImage(transform.gameObject.GetComponent<Camera>());
+				Destroy(RTImage(transform.gameObject.GetComponent<Camera>()));
 		}
 	}
 

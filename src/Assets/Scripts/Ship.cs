@@ -513,7 +513,7 @@ public class Ship : SpaceObject
 
         if ((Victory == true) && GameController.instance.myPlayerAlive) { VictoryBehavior(); }
 
-        angle = transform.rotation.z;
+        angle = transform.eulerAngles.z;
         location = transform.position;
         MyId = SpaceObjectId;
         SpaceObjectUpdate();

@@ -23,6 +23,12 @@ namespace UnityEngine.Networking
             this.downloadHandler = downloadHandler;
         }
 
+        // Lets go of the download handler and the data it holds; a texture taken from it stays usable.
+        public void Dispose()
+        {
+            downloadHandler = null;
+        }
+
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation();
