@@ -223,8 +223,12 @@ public static class Program
                 }
                 return;
             }
-            if (selectable != null && Usable("click", selectable))
+            if (selectable != null)
             {
+                if (!Usable("click", selectable))
+                {
+                    return;
+                }
                 selectable.Select();
             }
             foreach (IPointerClickHandler handler in go.GetComponents<IPointerClickHandler>())
