@@ -15,7 +15,7 @@ public class DisableDeveloperInfo : MonoBehaviour
     //If true sets debug console and info active. Mainly for server control.
     //Player control should be done within this script.
     public bool DisplayDebugInfo;
-    private static bool AdminLoggedIn;
+    private bool AdminLoggedIn;
 
     void Start()
     {
@@ -27,6 +27,7 @@ public class DisableDeveloperInfo : MonoBehaviour
         }
 
         StuffToDisable[StuffToDisable.Length - 1] = PersistentData.IngameDebugConsole;
+        AdminLoggedIn = PersistentData.IsPlayerAdmin; // an admin already logged in: the persistent flag manages the display
 
         ToggleStuffToDisable(DisplayDebugInfo || PersistentData.DebugInfoDisplayed);
     }
