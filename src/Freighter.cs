@@ -46,7 +46,7 @@ public class Freighter : SpaceObject
     void Update()
     {
         location = transform.position;
-        angle = transform.eulerAngles.z;
+        angle = GetRotation();
 
         SpaceObjectUpdate();
     }

@@ -513,7 +513,7 @@ public class Ship : SpaceObject
 
         if ((Victory == true) && GameController.instance.myPlayerAlive) { VictoryBehavior(); }
 
-        angle = transform.eulerAngles.z;
+        angle = GetRotation();
         location = transform.position;
         MyId = SpaceObjectId;
         SpaceObjectUpdate();
