@@ -330,6 +330,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>, IDisposable
             Host.Run(0.3f, true);
         }
         Host.Run(0.3f, true);
+        RunUntil(() => other.Got("E:"), 5f); // the test player's messages come on its own thread
 
         Assert.False(Controller.myPlayerAlive);
         Assert.Null(Controller.AllSpaceGameObjects[id]);
@@ -338,7 +339,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>, IDisposable
         Assert.False(Showing("VictoryPanel"));
         Assert.Equal(OtherName, Plain(UIHandler.instance.MyKiller.text));
         Assert.Equal("2nd", UIHandler.instance.MyRankLoss.text);
-        Assert.True(other.Got("E:") && other.Received.First(m => m.StartsWith("E:")).EndsWith(";True"), "the survivor got no victory");
+        Assert.True(other.Got("E:") && other.Received.First(m => m.StartsWith("E:")).EndsWith(";True"), "the survivor got no victory; server log:\n" + server.Log);
     }
 
     [Fact]
@@ -354,6 +355,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>, IDisposable
         RunUntil(() => Showing("VictoryPanel"), 12f);
         Host.SetKey(KeyCode.Space, false);
         Host.Run(0.2f, true);
+        RunUntil(() => other.Got("E:"), 5f);
 
         Assert.True(Showing("VictoryPanel"), "no victory; server log:\n" + server.Log);
         Assert.Null(Controller.AllSpaceGameObjects[other.ShipId]);
